@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Text;
 using JalvoRia.VBReport.Drawing;
 using PdfSharpCore.Drawing;
 using PdfSharpCore.Pdf;
@@ -100,10 +101,9 @@ namespace JalvoRia.VBReport
 			if (frame)
 				foreach (ShapeBox shape in layout.shapes)
 					PdfShape(g, shape);
-			pdfScale = 1;
 			foreach (HeaderFooterBox hf in layout.headerFooters)
 			{
-				var run = PdfRun(HeaderFooterText(hf.text, pageNo, total), hf.fontName, hf.fontPoint, hf.fontStyle, 0, XColors.Black);
+				var run = PdfRun(HeaderFooterText(hf.text, pageNo, total, pdfData.sheetName), hf.fontName, hf.fontPoint, hf.fontStyle, 0, XColors.Black);
 				PdfText(g, new List<PdfTextRun> { run }, hf.rect, hf.align, 0, false, false, 0, false);
 			}
 		}
@@ -218,14 +218,33 @@ namespace JalvoRia.VBReport
 			var runs = new List<PdfTextRun>();
 			foreach (TextInfo ti in c.text)
 			{
+				// タグ：TAG_ALPB は次の 1 文字の色に変え、TAG_SBCS と TAG_LINE は次の 1 文字とともに、ほかの C1 制御文字は除きます
 				Color color = ti.textColor.IsEmpty ? Document.GetPalette((short)ti.fontColor) : ti.textColor;
-				runs.Add(PdfRun(ti.text, ti.fontName, ti.fontPoint, ti.fontStyle != 0 ? ti.fontStyle : pdfData.defFontStyle,
-					ti.fontULine != 0 ? ti.fontULine : pdfData.defFontULine, XColor.FromArgb(color.R, color.G, color.B)));
+				string t = ti.text ?? "";
+				var sb = new StringBuilder();
+				for (int i = 0; i <= t.Length; i++)
+				{
+					int ch = i < t.Length ? t[i] : -1;
+					if (ch < 0 || ch == (int)UVSCode.TAG_ALPB)
+					{
+						runs.Add(PdfRun(sb.ToString(), ti.fontName, ti.fontPoint, ti.fontStyle != 0 ? ti.fontStyle : pdfData.defFontStyle,
+							ti.fontULine != 0 ? ti.fontULine : pdfData.defFontULine, XColor.FromArgb(color.R, color.G, color.B)));
+						sb.Clear();
+						if (ch >= 0 && ++i < t.Length)
+							color = Document.GetPalette((short)t[i]);
+					}
+					else if (ch == (int)UVSCode.TAG_SBCS || ch == (int)UVSCode.TAG_LINE)
+						i++;
+					else if (ch < 0x80 || ch > 0x9F)
+						sb.Append((char)ch);
+				}
 			}
 			// 横位置：0 左 1 中央 2 右（標準は数値を右、文字を左）、縦位置：0 上 1 中央 2 下
 			int h = c.hAlign == 0 ? (c.text[0].type == 1 ? 2 : 0) : new[] { 0, 0, 1, 2, 0, 0, 1, 1 }[Math.Min(c.hAlign, 7)];
 			int v = new[] { 0, 1, 2, 0, 1 }[Math.Min(Math.Max(c.vAlign, 0), 4)];
+			// 左右に 2 ピクセル（96 dpi）の余白を空けます
 			Rectangle r = box.textRect.IsEmpty ? box.rect : box.textRect;
+			r.Inflate(-2 * dpiX / 96, 0);
 			int indent = (int)(c.indent * 7.5 * dpiX / 72 * pdfScale);
 			if (h == 0)
 				r = new Rectangle(r.X + indent, r.Y, r.Width - indent, r.Height);
@@ -350,7 +369,7 @@ namespace JalvoRia.VBReport
 					pen.DashStyle = XDashStyle.Dash;
 			}
 			Color fc = si.shapeFill.foreColor;
-			XBrush brush = fc.A != 0 && kind != "Line" ? new XSolidBrush(XColor.FromArgb(fc.R, fc.G, fc.B)) : null;
+			XBrush brush = fc.A != 0 && kind != "Line" && kind != "ValueCurve" ? new XSolidBrush(XColor.FromArgb(fc.R, fc.G, fc.B)) : null;
 			if (pen == null && brush == null)
 				return;
 			int angle = ((short)si.angle % 360 + 360) % 360;

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
+using JalvoRia.VBReport;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using PdfSharpCore.Pdf;
+using PdfSharpCore.Pdf.IO;
+using Xunit;
+
+namespace JalvoRia.VBReport.Tests
+{
+	public class PdfTests
+	{
+		// 1 枚目：A4 横、行 0 と改ページ後の行 40 に文字、黄色の塗りつぶし、フッター。2 枚目：レター縦
+		private static View Open(out List<PageData> pages)
+		{
+			var book = new XSSFWorkbook();
+			ISheet sheet = book.CreateSheet("First");
+			sheet.CreateRow(0).CreateCell(0).SetCellValue("Alpha");
+			sheet.CreateRow(40).CreateCell(0).SetCellValue("Beta");
+			ICellStyle fill = book.CreateCellStyle();
+			fill.FillPattern = FillPattern.SolidForeground;
+			fill.FillForegroundColor = IndexedColors.Yellow.Index;
+			sheet.GetRow(0).CreateCell(1).CellStyle = fill;
+			sheet.SetRowBreak(39);
+			sheet.Footer.Center = "Page &P of &N";
+			sheet.PrintSetup.PaperSize = 9;
+			sheet.PrintSetup.Landscape = true;
+			ISheet second = book.CreateSheet("Second");
+			second.CreateRow(0).CreateCell(0).SetCellValue("Gamma");
+			second.PrintSetup.PaperSize = 1;
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+			using (var stream = File.Create(path))
+				book.Write(stream);
+
+			var document = new Document();
+			document.Open(path);
+			document.Close();
+			File.Delete(path);
+			var view = new View { Document = document };
+			pages = new List<PageData>();
+			for (int i = 0; i < document.ViewData.Count; i++)
+				view.MakeItem(document.ViewData[i], i, ref pages);
+			return view;
+		}
+
+		private static PdfDocument Save(View view)
+		{
+			var stream = new MemoryStream();
+			Assert.Equal(ErrorNo.Ok, view.SavePdf(stream, view.Document.ReportInfo.Count));
+			Assert.True(stream.CanWrite);
+			stream.Position = 0;
+			return PdfReader.Open(stream, PdfDocumentOpenMode.ReadOnly);
+		}
+
+		private static string Content(PdfPage page)
+		{
+			var sb = new StringBuilder();
+			for (int i = 0; i < page.Contents.Elements.Count; i++)
+				sb.Append(Encoding.GetEncoding(28591).GetString(page.Contents.Elements.GetDictionary(i).Stream.UnfilteredValue));
+			return sb.ToString();
+		}
+
+		// 埋め込みフォントの文字はグリフ番号なので、フォントの ToUnicode で文字に戻します
+		private static string Text(PdfPage page)
+		{
+			var maps = new Dictionary<string, Dictionary<int, char>>();
+			PdfDictionary fonts = page.Elements.GetDictionary("/Resources").Elements.GetDictionary("/Font");
+			foreach (string name in fonts.Elements.Keys)
+			{
+				var map = maps[name] = new Dictionary<int, char>();
+				byte[] cmap = fonts.Elements.GetDictionary(name).Elements.GetDictionary("/ToUnicode").Stream.UnfilteredValue;
+				foreach (Match m in Regex.Matches(Encoding.ASCII.GetString(cmap), "<(\\w{4})><(\\w{4})><(\\w{4})>"))
+				{
+					int from = Convert.ToInt32(m.Groups[1].Value, 16), to = Convert.ToInt32(m.Groups[2].Value, 16);
+					for (int c = from; c <= to; c++)
+						map[c] = (char)(Convert.ToInt32(m.Groups[3].Value, 16) + c - from);
+				}
+			}
+			var text = new StringBuilder();
+			Dictionary<int, char> font = null;
+			foreach (Match m in Regex.Matches(Content(page), "(/\\w+) [\\d.]+ Tf|<(\\w*)> Tj"))
+				if (m.Groups[1].Success)
+					font = maps[m.Groups[1].Value];
+				else
+					for (int i = 0; i < m.Groups[2].Length; i += 4)
+						text.Append(font[Convert.ToInt32(m.Groups[2].Value.Substring(i, 4), 16)]).Append(i + 4 < m.Groups[2].Length ? "" : " ");
+			return text.ToString();
+		}
+
+		[Fact]
+		public void EveryPageIsWrittenInPageOrderWithItsTextPaperAndFooter()
+		{
+			List<PageData> pages;
+			View view = Open(out pages);
+			PdfDocument pdf = Save(view);
+
+			Assert.Equal(3, pages.Count);
+			Assert.Equal(pages.Count, pdf.PageCount);
+			string[] texts = { "Alpha", "Beta", "Gamma" };
+			for (int i = 0; i < 3; i++)
+				Assert.Contains(texts[i], Text(pdf.Pages[i]));
+			Assert.Contains("Page 2 of 3", Text(pdf.Pages[1]));
+			// A4 横（842 × 595 ポイント）とレター縦（612 × 792 ポイント）
+			Assert.Equal(842, pdf.Pages[0].Width.Point, 0);
+			Assert.Equal(595, pdf.Pages[0].Height.Point, 0);
+			Assert.Equal(612, pdf.Pages[2].Width.Point, 0);
+			Assert.Equal(792, pdf.Pages[2].Height.Point, 0);
+		}
+
+		[Theory]
+		[InlineData(1)]
+		[InlineData(0)]
+		public void ReportFrameHiddenLeavesOnlyTheText(int frame)
+		{
+			List<PageData> pages;
+			View view = Open(out pages);
+			view.ShowReportFrame = frame;
+			PdfPage page = Save(view).Pages[0];
+			Assert.Equal(frame == 1, Content(page).Contains("1 1 0 rg"));
+			Assert.Contains("Alpha", Text(page));
+		}
+
+		[Fact]
+		public void StopOnTheFirstPageEndsTheOutput()
+		{
+			List<PageData> pages;
+			View view = Open(out pages);
+			var seen = new List<int>();
+			view.PDFPageSaved += (sender, e) =>
+			{
+				seen.Add(e.PageNumber);
+				Assert.Equal(3, e.TotalPage);
+				e.Stop = true;
+			};
+			Assert.Equal(ErrorNo.Run, view.SavePdf(new MemoryStream(), 2));
+			Assert.Equal(new[] { 1 }, seen);
+		}
+
+		[Fact]
+		public void StreamThatCannotBeWrittenIsNotFoundFile()
+		{
+			List<PageData> pages;
+			View view = Open(out pages);
+			Assert.Equal(ErrorNo.NotFoundFile, view.SavePdf(new MemoryStream(new byte[0], false), 2));
+		}
+	}
+}
