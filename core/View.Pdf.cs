@@ -121,10 +121,12 @@ namespace JalvoRia.VBReport
 			CellData c = box.cell;
 			if (c.fillPattern < 1 || c.fillPattern > 18)
 				return;
-			XColor color = PdfColor(c.fillBackColor);
+			// Excel と同じく、塗りつぶし（1）は前景色、網目は背景色の上に前景色です
+			XColor color = PdfColor(c.fillForeColor);
 			if (c.fillPattern > 1)
 			{
-				XColor fore = PdfColor(c.fillForeColor);
+				XColor fore = color;
+				color = PdfColor(c.fillBackColor);
 				double k = pdfCoverage[c.fillPattern - 2] / 16.0;
 				color = XColor.FromArgb((int)(fore.R * k + color.R * (1 - k)), (int)(fore.G * k + color.G * (1 - k)), (int)(fore.B * k + color.B * (1 - k)));
 			}

@@ -14,18 +14,18 @@ namespace JalvoRia.VBReport.Tests
 {
 	public class PdfTests
 	{
-		// 1 枚目：A4 横、行 0 と改ページ後の行 40 に文字、黄色の塗りつぶし、フッター。2 枚目：レター縦
+		// 1 枚目：A4 横、行 0 と改ページ後の行 20 に文字、黄色の塗りつぶし、フッター。2 枚目：レター縦
 		private static View Open(out List<PageData> pages)
 		{
 			var book = new XSSFWorkbook();
 			ISheet sheet = book.CreateSheet("First");
 			sheet.CreateRow(0).CreateCell(0).SetCellValue("Alpha");
-			sheet.CreateRow(40).CreateCell(0).SetCellValue("Beta");
+			sheet.CreateRow(20).CreateCell(0).SetCellValue("Beta");
 			ICellStyle fill = book.CreateCellStyle();
 			fill.FillPattern = FillPattern.SolidForeground;
 			fill.FillForegroundColor = IndexedColors.Yellow.Index;
 			sheet.GetRow(0).CreateCell(1).CellStyle = fill;
-			sheet.SetRowBreak(39);
+			sheet.SetRowBreak(19);
 			sheet.Footer.Center = "Page &P of &N";
 			sheet.PrintSetup.PaperSize = 9;
 			sheet.PrintSetup.Landscape = true;
