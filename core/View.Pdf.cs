@@ -27,6 +27,9 @@ namespace JalvoRia.VBReport
 		// 塗りつぶしのパターン 2～18 の前景色の割合（1/16）：網目は色を混ぜて近似します
 		private static readonly int[] pdfCoverage = { 8, 12, 4, 8, 8, 8, 8, 12, 12, 4, 4, 4, 4, 7, 6, 2, 1 };
 
+		// 見つからないフォントは既定の解決だと最初のファイルになるため、この機械にある次のフォントに替えます
+		private static readonly PdfSharpCore.Utils.FontResolver pdfResolver = new PdfSharpCore.Utils.FontResolver { NullIfFontNotFound = true };
+		private static readonly string[] pdfFallbacks = { "MS PGothic", "Arial", "DejaVu Sans" };
 		private Dictionary<string, XFont> pdfFonts;
 		private ViewData pdfData;
 		private double pdfScale;
@@ -208,7 +211,12 @@ namespace JalvoRia.VBReport
 			string key = run.fontName + "|" + run.size * factor + "|" + (int)run.style;
 			XFont font;
 			if (!pdfFonts.TryGetValue(key, out font))
-				pdfFonts[key] = font = new XFont(run.fontName, run.size * factor, run.style);
+			{
+				string name = run.fontName;
+				if (pdfResolver.ResolveTypeface(name, false, false) == null)
+					name = Array.Find(pdfFallbacks, f => pdfResolver.ResolveTypeface(f, false, false) != null) ?? name;
+				pdfFonts[key] = font = new XFont(name, run.size * factor, run.style);
+			}
 			return font;
 		}
 
