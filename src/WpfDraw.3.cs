@@ -223,8 +223,8 @@ namespace JalvoRia.VBReport.Wpf
 						}
 						usercount = cnt;
 						// Triple style: two 1/6-width strokes offset by 5/12 on each side, plus a
-						// 1/3-width centre stroke. The centre call reuses usercount, which holds
-						// the count the last MakePolyPoint call set, not cnt.
+						// 1/3-width centre stroke. The centre call strokes the original pt, so it
+						// takes cnt and not the count of the last MakePolyPoint call.
 						pt2 = this.MakePolyPoint(pt, ref usercount, false, this.ConvertValue(weight * 5.0 /12.0), false);
 						this.PolylineEx(pt2, usercount, weight / 6, style, foreColor, backColor, tmppat2);
 						for(int i = 0;i < pat_count;i++)
@@ -246,7 +246,7 @@ namespace JalvoRia.VBReport.Wpf
 						{
 							tmppat2[i] = tmppat2[i] / 3;
 						}
-						this.PolylineEx(pt, usercount, weight / 3, style, foreColor, backColor, tmppat2);
+						this.PolylineEx(pt, cnt, weight / 3, style, foreColor, backColor, tmppat2);
 						break;
 					default :
 						// No double style: draw one stroke with the pattern. A style of 0 draws
@@ -425,7 +425,7 @@ namespace JalvoRia.VBReport.Wpf
                         myBrush.Viewport = new System.Windows.Rect(0, 0, bmp.Width * this.zoom * this.dpiX / 96.0 / 100, bmp.Height * this.zoom * this.dpiY / 96.0 / 100);
                         myBrush.ViewportUnits = System.Windows.Media.BrushMappingMode.Absolute;
                         // 12700 units make one point, so the stroke width is passed in points.
-                        DrawPatternLine(myBrush, pt, weight / 12700D);
+                        DrawPatternLine(myBrush, pt, cnt, weight / 12700D);
                     }
 				}
 			}

@@ -427,7 +427,7 @@ namespace JalvoRia.VBReport.Wpf {
             }
             if (pattern == 1) {
                 //背面色
-                if (excelFileType == JalvoRia.VBReport.ExcelFileType.Xlsx) {
+                if (excelFileType == JalvoRia.VBReport.ExcelFileType.xlsx) {
                     // Xlsx colours are stored as 0x00BBGGRR, so the low byte is red; for example
                     // 0x0000FF is red.
                     return new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, (byte)(backColor & 0xff), (byte)((backColor & 0xff00) >> 8),
@@ -536,7 +536,7 @@ namespace JalvoRia.VBReport.Wpf {
 
             //色の変更
             BitmapSource bs = null;
-            if (excelFileType == JalvoRia.VBReport.ExcelFileType.Xlsx) {
+            if (excelFileType == JalvoRia.VBReport.ExcelFileType.xlsx) {
                 System.Drawing.Color fColor = System.Drawing.Color.FromArgb(
                    foreColor & 0xff,
                    (foreColor & 0xff00) >> 8,
@@ -735,7 +735,7 @@ namespace JalvoRia.VBReport.Wpf {
                 SolidColorBrush brush = new SolidColorBrush();
                 // Xlsx colours are direct 0x00BBGGRR values split into bytes; other formats hold a
                 // palette index resolved through the document.
-                if (excelFileType == JalvoRia.VBReport.ExcelFileType.Xlsx) {
+                if (excelFileType == JalvoRia.VBReport.ExcelFileType.xlsx) {
                     brush.Color = System.Windows.Media.Color.FromArgb(255,
                         (byte)(color & 0xff),
                         (byte)((color & 0xff00) >> 8),

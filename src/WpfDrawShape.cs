@@ -5,6 +5,7 @@ using System.Windows.Media;
 using Point = System.Windows.Point;
 using Size = System.Drawing.Size;
 using Color = System.Drawing.Color;
+using JalvoRia.VBReport.Drawing;
 
 namespace JalvoRia.VBReport.Wpf
 {
@@ -67,7 +68,7 @@ namespace JalvoRia.VBReport.Wpf
 
             // The two formats number their shape types differently, so each has its own dispatcher
             // and enum.
-            if (wpfDraw.ExcelFileType == ExcelFileType.Xls)
+            if (wpfDraw.ExcelFileType == ExcelFileType.xls)
             {
                 XlsShapeDraw(rc, shapeInfo, flg);
             }
