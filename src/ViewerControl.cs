@@ -806,30 +806,30 @@ namespace JalvoRia.VBReport.Wpf
 					switch(toolbarIconType)
                     {
 						case ToolBarIconType.Type1:
-							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSaveButton.Image16.png", UriKind.Relative));
-							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSplitPrintButton.Image16.png", UriKind.Relative));
-							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripFirstButton.Image16.png", UriKind.Relative));
-							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripPrevButton.Image16.png", UriKind.Relative));
-							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripNextButton.Image16.png", UriKind.Relative));
-							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLastButton.Image16.png", UriKind.Relative));
-							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomOutButton.Image16.png", UriKind.Relative));
-							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomInButton.Image16.png", UriKind.Relative));
-							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAllButton.Image16.png", UriKind.Relative));
-							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAsideButton.Image16.png", UriKind.Relative));
-							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLengthButton.Image16.png", UriKind.Relative));
+							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSaveButton.Image16.png", UriKind.Relative));
+							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSplitPrintButton.Image16.png", UriKind.Relative));
+							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripFirstButton.Image16.png", UriKind.Relative));
+							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripPrevButton.Image16.png", UriKind.Relative));
+							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripNextButton.Image16.png", UriKind.Relative));
+							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLastButton.Image16.png", UriKind.Relative));
+							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomOutButton.Image16.png", UriKind.Relative));
+							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomInButton.Image16.png", UriKind.Relative));
+							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAllButton.Image16.png", UriKind.Relative));
+							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAsideButton.Image16.png", UriKind.Relative));
+							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLengthButton.Image16.png", UriKind.Relative));
 							break;
 						case ToolBarIconType.Type2:
-							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSaveButton.Image16-2.png", UriKind.Relative));
-							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSplitPrintButton.Image16-2.png", UriKind.Relative));
-							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripFirstButton.Image16-2.png", UriKind.Relative));
-							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripPrevButton.Image16-2.png", UriKind.Relative));
-							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripNextButton.Image16-2.png", UriKind.Relative));
-							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLastButton.Image16-2.png", UriKind.Relative));
-							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomOutButton.Image16-2.png", UriKind.Relative));
-							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomInButton.Image16-2.png", UriKind.Relative));
-							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAllButton.Image16-2.png", UriKind.Relative));
-							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAsideButton.Image16-2.png", UriKind.Relative));
-							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLengthButton.Image16-2.png", UriKind.Relative));
+							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSaveButton.Image16-2.png", UriKind.Relative));
+							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSplitPrintButton.Image16-2.png", UriKind.Relative));
+							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripFirstButton.Image16-2.png", UriKind.Relative));
+							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripPrevButton.Image16-2.png", UriKind.Relative));
+							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripNextButton.Image16-2.png", UriKind.Relative));
+							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLastButton.Image16-2.png", UriKind.Relative));
+							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomOutButton.Image16-2.png", UriKind.Relative));
+							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomInButton.Image16-2.png", UriKind.Relative));
+							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAllButton.Image16-2.png", UriKind.Relative));
+							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAsideButton.Image16-2.png", UriKind.Relative));
+							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLengthButton.Image16-2.png", UriKind.Relative));
 							break;
 					}
 					break;
@@ -837,30 +837,30 @@ namespace JalvoRia.VBReport.Wpf
 					switch (toolbarIconType)
 					{
 						case ToolBarIconType.Type1:
-							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSaveButton.Image24.png", UriKind.Relative));
-							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSplitPrintButton.Image24.png", UriKind.Relative));
-							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripFirstButton.Image24.png", UriKind.Relative));
-							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripPrevButton.Image24.png", UriKind.Relative));
-							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripNextButton.Image24.png", UriKind.Relative));
-							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLastButton.Image24.png", UriKind.Relative));
-							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomOutButton.Image24.png", UriKind.Relative));
-							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomInButton.Image24.png", UriKind.Relative));
-							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAllButton.Image24.png", UriKind.Relative));
-							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAsideButton.Image24.png", UriKind.Relative));
-							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLengthButton.Image24.png", UriKind.Relative));
+							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSaveButton.Image24.png", UriKind.Relative));
+							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSplitPrintButton.Image24.png", UriKind.Relative));
+							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripFirstButton.Image24.png", UriKind.Relative));
+							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripPrevButton.Image24.png", UriKind.Relative));
+							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripNextButton.Image24.png", UriKind.Relative));
+							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLastButton.Image24.png", UriKind.Relative));
+							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomOutButton.Image24.png", UriKind.Relative));
+							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomInButton.Image24.png", UriKind.Relative));
+							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAllButton.Image24.png", UriKind.Relative));
+							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAsideButton.Image24.png", UriKind.Relative));
+							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLengthButton.Image24.png", UriKind.Relative));
 							break;
 						case ToolBarIconType.Type2:
-							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSaveButton.Image24-2.png", UriKind.Relative));
-							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSplitPrintButton.Image24-2.png", UriKind.Relative));
-							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripFirstButton.Image24-2.png", UriKind.Relative));
-							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripPrevButton.Image24-2.png", UriKind.Relative));
-							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripNextButton.Image24-2.png", UriKind.Relative));
-							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLastButton.Image24-2.png", UriKind.Relative));
-							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomOutButton.Image24-2.png", UriKind.Relative));
-							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomInButton.Image24-2.png", UriKind.Relative));
-							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAllButton.Image24-2.png", UriKind.Relative));
-							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAsideButton.Image24-2.png", UriKind.Relative));
-							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLengthButton.Image24-2.png", UriKind.Relative));
+							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSaveButton.Image24-2.png", UriKind.Relative));
+							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSplitPrintButton.Image24-2.png", UriKind.Relative));
+							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripFirstButton.Image24-2.png", UriKind.Relative));
+							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripPrevButton.Image24-2.png", UriKind.Relative));
+							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripNextButton.Image24-2.png", UriKind.Relative));
+							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLastButton.Image24-2.png", UriKind.Relative));
+							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomOutButton.Image24-2.png", UriKind.Relative));
+							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomInButton.Image24-2.png", UriKind.Relative));
+							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAllButton.Image24-2.png", UriKind.Relative));
+							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAsideButton.Image24-2.png", UriKind.Relative));
+							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLengthButton.Image24-2.png", UriKind.Relative));
 							break;
 					}
 					break;
@@ -868,30 +868,30 @@ namespace JalvoRia.VBReport.Wpf
 					switch (toolbarIconType)
 					{
 						case ToolBarIconType.Type1:
-							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSaveButton.Image32.png", UriKind.Relative));
-							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSplitPrintButton.Image32.png", UriKind.Relative));
-							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripFirstButton.Image32.png", UriKind.Relative));
-							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripPrevButton.Image32.png", UriKind.Relative));
-							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripNextButton.Image32.png", UriKind.Relative));
-							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLastButton.Image32.png", UriKind.Relative));
-							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomOutButton.Image32.png", UriKind.Relative));
-							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomInButton.Image32.png", UriKind.Relative));
-							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAllButton.Image32.png", UriKind.Relative));
-							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAsideButton.Image32.png", UriKind.Relative));
-							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLengthButton.Image32.png", UriKind.Relative));
+							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSaveButton.Image32.png", UriKind.Relative));
+							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSplitPrintButton.Image32.png", UriKind.Relative));
+							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripFirstButton.Image32.png", UriKind.Relative));
+							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripPrevButton.Image32.png", UriKind.Relative));
+							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripNextButton.Image32.png", UriKind.Relative));
+							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLastButton.Image32.png", UriKind.Relative));
+							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomOutButton.Image32.png", UriKind.Relative));
+							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomInButton.Image32.png", UriKind.Relative));
+							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAllButton.Image32.png", UriKind.Relative));
+							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAsideButton.Image32.png", UriKind.Relative));
+							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLengthButton.Image32.png", UriKind.Relative));
 							break;
 						case ToolBarIconType.Type2:
-							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSaveButton.Image32-2.png", UriKind.Relative));
-							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripSplitPrintButton.Image32-2.png", UriKind.Relative));
-							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripFirstButton.Image32-2.png", UriKind.Relative));
-							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripPrevButton.Image32-2.png", UriKind.Relative));
-							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripNextButton.Image32-2.png", UriKind.Relative));
-							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLastButton.Image32-2.png", UriKind.Relative));
-							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomOutButton.Image32-2.png", UriKind.Relative));
-							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripZoomInButton.Image32-2.png", UriKind.Relative));
-							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAllButton.Image32-2.png", UriKind.Relative));
-							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripAsideButton.Image32-2.png", UriKind.Relative));
-							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@".\Resources\toolStripLengthButton.Image32-2.png", UriKind.Relative));
+							toolStripSaveButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSaveButton.Image32-2.png", UriKind.Relative));
+							toolStripPrintButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripSplitPrintButton.Image32-2.png", UriKind.Relative));
+							toolStripFirstButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripFirstButton.Image32-2.png", UriKind.Relative));
+							toolStripPrevButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripPrevButton.Image32-2.png", UriKind.Relative));
+							toolStripNextButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripNextButton.Image32-2.png", UriKind.Relative));
+							toolStripLastButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLastButton.Image32-2.png", UriKind.Relative));
+							toolStripZoomOutButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomOutButton.Image32-2.png", UriKind.Relative));
+							toolStripZoomInButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripZoomInButton.Image32-2.png", UriKind.Relative));
+							toolStripAllButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAllButton.Image32-2.png", UriKind.Relative));
+							toolStripAsideButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripAsideButton.Image32-2.png", UriKind.Relative));
+							toolStripLengthButtonImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(@"/JalvoRia.VBReport.Wpf;component/Resources/toolStripLengthButton.Image32-2.png", UriKind.Relative));
 							break;
 					}
 					break;
