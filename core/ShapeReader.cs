@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using JalvoRia.VBReport.Drawing;
+using NPOI.HSSF.UserModel;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using Dml = NPOI.OpenXmlFormats.Dml;
+
+namespace JalvoRia.VBReport
+{
+	// シートの図形を ShapeData に読み込む部分
+	public partial class Document
+	{
+		private List<ShapeData> ReadShapes(IWorkbook book, ISheet sheet, ViewData vd, ref int lastColumn)
+		{
+			var shapes = new List<ShapeData>();
+			var hs = sheet as HSSFSheet;
+			if (hs != null && hs.DrawingPatriarch is HSSFPatriarch patriarch)
+			{
+				foreach (HSSFShape s in patriarch.Children)
+				{
+					var ss = s as HSSFSimpleShape;
+					var a = s.Anchor as HSSFClientAnchor;
+					if (ss == null || a == null || s is HSSFComment || s is HSSFPicture)
+						continue;
+					var si = new ShapeInfo { shapeType = ss.ShapeType, angle = s.RotationDegree, flipH = s.IsFlipHorizontal, flipV = s.IsFlipVertical };
+					si.shapeLine.style = s.LineStyle == NPOI.SS.UserModel.LineStyle.None ? 0u : 1u;
+					si.shapeLine.width = (int)s.LineWidth;
+					si.shapeLine.foreColor = si.shapeLine.style == 0 ? Color.Empty : EscherColor(s.LineStyleColor);
+					si.shapeFill.style = s.IsNoFill ? 0u : 1u;
+					si.shapeFill.foreColor = s.IsNoFill ? Color.Empty : EscherColor(s.FillColor);
+					shapes.Add(new ShapeData
+					{
+						shapeInfo = si,
+						column1 = a.Col1, row1 = a.Row1, column2 = a.Col2, row2 = a.Row2,
+						dx1 = (int)(a.Dx1 / 1024.0 * ColumnEmu(sheet, vd, a.Col1)), dy1 = (int)(a.Dy1 / 256.0 * RowEmu(sheet, vd, a.Row1)),
+						dx2 = (int)(a.Dx2 / 1024.0 * ColumnEmu(sheet, vd, a.Col2)), dy2 = (int)(a.Dy2 / 256.0 * RowEmu(sheet, vd, a.Row2)),
+					});
+				}
+			}
+			var xs = sheet as XSSFSheet;
+			XSSFDrawing drawing = xs?.GetDrawingPatriarch();
+			if (drawing != null)
+			{
+				foreach (XSSFShape s in drawing.GetShapes())
+				{
+					var a = s.GetAnchor() as XSSFClientAnchor;
+					Dml.Spreadsheet.CT_ShapeProperties sp;
+					Dml.Spreadsheet.CT_ShapeStyle st;
+					if (s is XSSFSimpleShape ss)
+					{
+						sp = ss.GetCTShape().spPr;
+						st = ss.GetCTShape().style;
+					}
+					else if (s is XSSFConnector cn)
+					{
+						sp = cn.GetCTConnector().spPr;
+						st = cn.GetCTConnector().style;
+					}
+					else
+						continue;
+					if (a == null || sp == null)
+						continue;
+					shapes.Add(new ShapeData
+					{
+						shapeInfo = XlsxShape((XSSFWorkbook)book, sp, st),
+						column1 = a.Col1, row1 = a.Row1, column2 = a.Col2, row2 = a.Row2,
+						dx1 = a.Dx1, dy1 = a.Dy1, dx2 = a.Dx2, dy2 = a.Dy2,
+					});
+				}
+			}
+			foreach (ShapeData sd in shapes)
+				lastColumn = Math.Max(lastColumn, sd.column2);
+			return shapes;
+		}
+
+		// 列の幅（EMU、1 文字 7 ピクセル）
+		private static double ColumnEmu(ISheet sheet, ViewData vd, int column)
+		{
+			if (sheet.IsColumnHidden(column))
+				return 0;
+			double w = sheet.GetColumnWidth(column);
+			return (w == sheet.DefaultColumnWidth * 256 ? vd.defaultColumnWidth : w / 256.0) * 7 * 9525;
+		}
+
+		// 行の高さ（EMU）
+		private static double RowEmu(ISheet sheet, ViewData vd, int row)
+		{
+			IRow r = sheet.GetRow(row);
+			return (r == null ? vd.defaultRowHeight : r.ZeroHeight ? 0 : r.HeightInPoints) * 12700;
+		}
+
+		// xls の図形の色（0x08000000 はパレット番号付き）
+		private Color EscherColor(int value)
+		{
+			if ((value & 0x08000000) != 0)
+				return GetPalette(value & 0xFF);
+			return Color.FromArgb(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
+		}
+
+		private static ShapeInfo XlsxShape(XSSFWorkbook book, Dml.Spreadsheet.CT_ShapeProperties sp, Dml.Spreadsheet.CT_ShapeStyle st)
+		{
+			var si = new ShapeInfo();
+			if (sp.prstGeom != null)
+			{
+				si.shapeType = (int)sp.prstGeom.prst;
+				var gd = sp.prstGeom.avLst?.gd;
+				for (int i = 0; gd != null && i < gd.Count && i < 2; i++)
+				{
+					int v;
+					if (gd[i].fmla != null && gd[i].fmla.StartsWith("val ") && int.TryParse(gd[i].fmla.Substring(4), out v))
+					{
+						if (i == 0) si.yellowPoint1 = (int)(v * 21600L / 100000);
+						else si.yellowPoint2 = (int)(v * 21600L / 100000);
+					}
+				}
+			}
+			if (sp.xfrm != null)
+			{
+				si.angle = sp.xfrm.rot / 60000;
+				si.flipH = sp.xfrm.flipH;
+				si.flipV = sp.xfrm.flipV;
+			}
+			Dml.CT_LineProperties ln = sp.ln;
+			Color line = ln?.noFill != null ? Color.Empty
+				: ln?.solidFill != null ? DmlColor(book, ln.solidFill.srgbClr, ln.solidFill.schemeClr)
+				: st?.lnRef != null && st.lnRef.idx > 0 ? DmlColor(book, st.lnRef.srgbClr, st.lnRef.schemeClr) : Color.Empty;
+			si.shapeLine.style = line.IsEmpty ? 0u : 1u;
+			si.shapeLine.foreColor = line;
+			si.shapeLine.width = ln != null && ln.w > 0 ? ln.w : 9525;
+			Color fill = sp.noFill != null ? Color.Empty
+				: sp.solidFill != null ? DmlColor(book, sp.solidFill.srgbClr, sp.solidFill.schemeClr)
+				: st?.fillRef != null && st.fillRef.idx > 0 ? DmlColor(book, st.fillRef.srgbClr, st.fillRef.schemeClr) : Color.Empty;
+			si.shapeFill.style = fill.IsEmpty ? 0u : 1u;
+			si.shapeFill.foreColor = fill;
+			return si;
+		}
+
+		// srgbClr または schemeClr（テーマの色、shade は半分の明るさで近似）
+		private static Color DmlColor(XSSFWorkbook book, Dml.CT_SRgbColor rgb, Dml.CT_SchemeColor scheme)
+		{
+			if (rgb?.val != null && rgb.val.Length >= 3)
+				return Color.FromArgb(rgb.val[0], rgb.val[1], rgb.val[2]);
+			if (scheme == null)
+				return Color.Empty;
+			string[] names = { "lt1", "dk1", "lt2", "dk2", "accent1", "accent2", "accent3", "accent4", "accent5", "accent6", "hlink", "folHlink" };
+			string name = scheme.val.ToString().Replace("bg1", "lt1").Replace("tx1", "dk1").Replace("bg2", "lt2").Replace("tx2", "dk2");
+			int idx = Array.IndexOf(names, name);
+			XSSFColor tc = idx < 0 ? null : book.GetStylesSource().GetTheme()?.GetThemeColor(idx);
+			byte[] v = tc?.RGB;
+			if (v == null)
+				return Color.Black;
+			int d = scheme.ItemsElementName != null && scheme.ItemsElementName.Contains(Dml.EG_ColorTransform.shade) ? 2 : 1;
+			return Color.FromArgb(v[v.Length - 3] / d, v[v.Length - 2] / d, v[v.Length - 1] / d);
+		}
+	}
+}
