@@ -60,6 +60,8 @@ namespace JalvoRia.VBReport
 		private DataFormatter formatter;
 		private Dictionary<int, StyleData> styles;
 		private Dictionary<int, TextInfo> fonts;
+		private NPOI.XSSF.Model.ThemesTable themes;
+		private bool isXlsx;
 
 		// シートを読み込み、読み手の項目を入れ替えます
 		private void ReadSheet(IWorkbook book, ISheet sheet, ViewData vd)
@@ -69,6 +71,8 @@ namespace JalvoRia.VBReport
 				formatter = new DataFormatter();
 			styles = new Dictionary<int, StyleData>();
 			fonts = new Dictionary<int, TextInfo>();
+			isXlsx = xlsx;
+			themes = xlsx ? ((XSSFWorkbook)book).GetStylesSource().GetTheme() : null;
 			vd.sheetName = sheet.SheetName;
 
 			// ページ設定
@@ -194,7 +198,7 @@ namespace JalvoRia.VBReport
 		}
 
 		// フォントの文字情報（rich text の区切りで空の項目は baseFont から）
-		private static TextInfo FontInfo(IFont f, TextInfo baseFont)
+		private TextInfo FontInfo(IFont f, TextInfo baseFont)
 		{
 			var ti = new TextInfo
 			{
@@ -219,10 +223,12 @@ namespace JalvoRia.VBReport
 		}
 
 		// xlsx の色を 0x00BBGGRR に（RGB がなければ -1）
-		private static int Bgr(XSSFColor c)
+		private int Bgr(XSSFColor c)
 		{
 			if (c == null || c.IsAuto || (!c.IsRGB && !c.IsThemed))
 				return -1;
+			if (c.RGB == null)
+				themes?.InheritFromThemeAsRequired(c);
 			byte[] rgb = c.GetRgbWithTint() ?? c.RGB;
 			if (rgb == null)
 				return -1;
@@ -233,12 +239,12 @@ namespace JalvoRia.VBReport
 		// xlsx は 0x00BBGGRR、xls はパレット番号
 		private int CellColor(XSSFColor xc, short index)
 		{
-			if (xc == null)
+			if (!isXlsx)
 				return index;
 			int bgr = Bgr(xc);
 			if (bgr >= 0)
 				return bgr;
-			Color p = GetPalette(xc.IsIndexed ? xc.Indexed : index);
+			Color p = GetPalette(xc != null && xc.IsIndexed ? xc.Indexed : index);
 			return p.R | (p.G << 8) | (p.B << 16);
 		}
 
