@@ -25,7 +25,12 @@ namespace JalvoRia.VBReport
 					if (ss == null || a == null || s is HSSFComment || s is HSSFPicture)
 						continue;
 					var si = new ShapeInfo { shapeType = ss.ShapeType, angle = s.RotationDegree, flipH = s.IsFlipHorizontal, flipV = s.IsFlipVertical };
-					si.shapeLine.style = s.LineStyle == NPOI.SS.UserModel.LineStyle.None ? 0u : 1u;
+					si.shapeLine.style = s.LineStyle == NPOI.SS.UserModel.LineStyle.None ? 0u : xlsDashes[Math.Min((int)s.LineStyle, 10)];
+					var opt = (NPOI.DDF.EscherOptRecord)getOptRecord.Invoke(s, null);
+					si.shapeLine.arrowStyleS = (byte)Escher(opt, 0x1D0);
+					si.shapeLine.arrowStyleE = (byte)Escher(opt, 0x1D1);
+					si.shapeLine.arrowSizeS = (byte)(Escher(opt, 0x1D2) << 4 | Escher(opt, 0x1D3) << 6);
+					si.shapeLine.arrowSizeE = (byte)(Escher(opt, 0x1D4) << 4 | Escher(opt, 0x1D5) << 6);
 					si.shapeLine.width = (int)s.LineWidth;
 					si.shapeLine.foreColor = si.shapeLine.style == 0 ? Color.Empty : EscherColor(s.LineStyleColor);
 					si.shapeFill.style = s.IsNoFill ? 0u : 1u;
@@ -64,7 +69,7 @@ namespace JalvoRia.VBReport
 						continue;
 					shapes.Add(new ShapeData
 					{
-						shapeInfo = XlsxShape((XSSFWorkbook)book, sp, st),
+						shapeInfo = XlsxShape((XSSFWorkbook)book, sp, st, s is XSSFConnector),
 						column1 = a.Col1, row1 = a.Row1, column2 = a.Col2, row2 = a.Row2,
 						dx1 = a.Dx1, dy1 = a.Dy1, dx2 = a.Dx2, dy2 = a.Dy2,
 					});
@@ -73,6 +78,56 @@ namespace JalvoRia.VBReport
 			foreach (ShapeData sd in shapes)
 				lastColumn = Math.Max(lastColumn, sd.column2);
 			return shapes;
+		}
+
+		// NPOI の LineStyle（実線、DashSys … LongDashDotDotGel）の線種
+		private static readonly uint[] xlsDashes =
+		{
+			1, (uint)LineStyle.SW_DASH2, (uint)LineStyle.SW_DASH, (uint)LineStyle.SW_DASHDOT, (uint)LineStyle.SW_TWODASHDOT2,
+			(uint)LineStyle.SW_DASH, (uint)LineStyle.SW_DASHDOT, (uint)LineStyle.SW_TWODASH, (uint)LineStyle.SW_DASHDOTDASH,
+			(uint)LineStyle.SW_TWODASHDOT, (uint)LineStyle.SW_TWODASHDOT2,
+		};
+
+		// DrawingML の prstDash の線種
+		private static readonly Dictionary<string, uint> xlsxDashes = new Dictionary<string, uint>
+		{
+			{ "sysDot", (uint)LineStyle.SW_DASH }, { "dot", (uint)LineStyle.SW_DASH }, { "sysDash", (uint)LineStyle.SW_DASH2 },
+			{ "dash", (uint)LineStyle.SW_DASHDOT }, { "dashDot", (uint)LineStyle.SW_DASHDOTDASH }, { "sysDashDot", (uint)LineStyle.SW_DASHDOTDASH },
+			{ "lgDash", (uint)LineStyle.SW_TWODASH }, { "lgDashDot", (uint)LineStyle.SW_TWODASHDOT },
+			{ "lgDashDotDot", (uint)LineStyle.SW_TWODASHDOT2 }, { "sysDashDotDot", (uint)LineStyle.SW_TWODASHDOT2 },
+		};
+
+		// DrawingML の prstGeom の図形の種類
+		private static readonly Dictionary<string, xlsxShapeType> xlsxShapes = new Dictionary<string, xlsxShapeType>
+		{
+			{ "line", xlsxShapeType.Line }, { "straightConnector1", xlsxShapeType.Line }, { "rect", xlsxShapeType.Rectangle },
+			{ "roundRect", xlsxShapeType.FoldedCorner }, { "parallelogram", xlsxShapeType.Parallelogram },
+			{ "trapezoid", xlsxShapeType.Trapezoid }, { "diamond", xlsxShapeType.Diamond }, { "octagon", xlsxShapeType.Octagon },
+			{ "triangle", xlsxShapeType.IsoscelesTriangle }, { "rtTriangle", xlsxShapeType.RightTriangle },
+			{ "ellipse", xlsxShapeType.Ellipse }, { "hexagon", xlsxShapeType.Hexagon }, { "pentagon", xlsxShapeType.PentagonArrow },
+			{ "can", xlsxShapeType.Cylinder }, { "cube", xlsxShapeType.Can }, { "bevel", xlsxShapeType.Frame },
+			{ "foldedCorner", xlsxShapeType.Edge }, { "plaque", xlsxShapeType.LineArrow }, { "plus", xlsxShapeType.Cross },
+			{ "bracketPair", xlsxShapeType.LeftRightBrackets }, { "bracePair", xlsxShapeType.LeftRightBraces },
+			{ "leftBracket", xlsxShapeType.LeftBracket }, { "rightBracket", xlsxShapeType.RightBracket },
+		};
+
+		private static readonly System.Reflection.MethodInfo getOptRecord = typeof(HSSFShape).GetMethod("GetOptRecord",
+			System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+
+		// xls の図形の属性の値（なければ 0）
+		private static int Escher(NPOI.DDF.EscherOptRecord opt, int id)
+		{
+			return (opt?.Lookup(id) as NPOI.DDF.EscherSimpleProperty)?.PropertyValue ?? 0;
+		}
+
+		// DrawingML の線端（形は ArrowType、大きさは幅 0x30・長さ 0xC0）
+		private static void Arrow(Dml.CT_LineEndProperties end, out byte style, out byte size)
+		{
+			style = size = 0;
+			if (end == null || end.type == Dml.ST_LineEndType.none)
+				return;
+			style = (byte)Array.IndexOf(new[] { "none", "triangle", "stealth", "diamond", "oval", "arrow" }, end.type.ToString());
+			size = (byte)(Array.IndexOf(new[] { "sm", "med", "lg" }, end.w.ToString()) << 4 | Array.IndexOf(new[] { "sm", "med", "lg" }, end.len.ToString()) << 6);
 		}
 
 		// 列の幅（EMU、1 文字 7 ピクセル）
@@ -99,12 +154,14 @@ namespace JalvoRia.VBReport
 			return Color.FromArgb(value & 0xFF, (value >> 8) & 0xFF, (value >> 16) & 0xFF);
 		}
 
-		private static ShapeInfo XlsxShape(XSSFWorkbook book, Dml.Spreadsheet.CT_ShapeProperties sp, Dml.Spreadsheet.CT_ShapeStyle st)
+		private static ShapeInfo XlsxShape(XSSFWorkbook book, Dml.Spreadsheet.CT_ShapeProperties sp, Dml.Spreadsheet.CT_ShapeStyle st, bool connector)
 		{
-			var si = new ShapeInfo();
+			var si = new ShapeInfo { shapeType = (int)(connector ? xlsxShapeType.Line : xlsxShapeType.Rectangle) };
+			xlsxShapeType type;
 			if (sp.prstGeom != null)
 			{
-				si.shapeType = (int)sp.prstGeom.prst;
+				if (!connector && xlsxShapes.TryGetValue(sp.prstGeom.prst.ToString(), out type))
+					si.shapeType = (int)type;
 				var gd = sp.prstGeom.avLst?.gd;
 				for (int i = 0; gd != null && i < gd.Count && i < 2; i++)
 				{
@@ -126,7 +183,10 @@ namespace JalvoRia.VBReport
 			Color line = ln?.noFill != null ? Color.Empty
 				: ln?.solidFill != null ? DmlColor(book, ln.solidFill.srgbClr, ln.solidFill.schemeClr)
 				: st?.lnRef != null && st.lnRef.idx > 0 ? DmlColor(book, st.lnRef.srgbClr, st.lnRef.schemeClr) : Color.Empty;
-			si.shapeLine.style = line.IsEmpty ? 0u : 1u;
+			uint dash;
+			si.shapeLine.style = line.IsEmpty ? 0u : ln?.prstDash != null && xlsxDashes.TryGetValue(ln.prstDash.val.ToString(), out dash) ? dash : 1u;
+			Arrow(ln?.headEnd, out si.shapeLine.arrowStyleS, out si.shapeLine.arrowSizeS);
+			Arrow(ln?.tailEnd, out si.shapeLine.arrowStyleE, out si.shapeLine.arrowSizeE);
 			si.shapeLine.foreColor = line;
 			si.shapeLine.width = ln != null && ln.w > 0 ? ln.w : 9525;
 			Color fill = sp.noFill != null ? Color.Empty

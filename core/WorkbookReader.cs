@@ -45,7 +45,6 @@ namespace JalvoRia.VBReport
 		private static readonly string[] colorNames = { "black", "white", "red", "green", "blue", "yellow", "magenta", "cyan" };
 
 		private const char FillMark = '\uF8F0', SpaceMark = '\uF8F1';
-		private const char TagLine = '\u0084', TagSbcs = '\u0083', TagAlpb = '\u0085';
 
 		// 書式ごとに読み取った値（セルに共有されます）
 		private class StyleData
@@ -432,12 +431,12 @@ namespace JalvoRia.VBReport
 			string text = formatter.FormatRawCellContents(value, index, string.Join(";", sections));
 			sb.Clear();
 			if (color >= 0)
-				sb.Append(TagAlpb).Append((char)color);
+				sb.Append((char)UVSCode.TAG_ALPB).Append((char)color);
 			int k = 0;
 			foreach (char c in text)
 			{
 				if ((c == FillMark || c == SpaceMark) && k < marks.Length)
-					sb.Append(c == FillMark ? TagLine : TagSbcs).Append(marks[k++]);
+					sb.Append((char)(c == FillMark ? UVSCode.TAG_LINE : UVSCode.TAG_SBCS)).Append(marks[k++]);
 				else
 					sb.Append(c);
 			}

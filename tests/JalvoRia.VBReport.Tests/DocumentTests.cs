@@ -13,7 +13,7 @@ namespace JalvoRia.VBReport.Tests
 {
 	public class DocumentTests
 	{
-		private const char TagLine = '\u0084', TagSbcs = '\u0083', TagAlpb = '\u0085';
+		private const char TagLine = (char)UVSCode.TAG_LINE, TagSbcs = (char)UVSCode.TAG_SBCS, TagAlpb = (char)UVSCode.TAG_ALPB;
 
 		// 2 シートのブックを作ってファイルに書きます
 		private static string Build(bool xlsx)
@@ -132,7 +132,7 @@ namespace JalvoRia.VBReport.Tests
 
 			ShapeData shape = vd.shapes.Single();
 			Assert.Equal(new[] { 1, 5, 3, 8 }, new[] { shape.column1, shape.row1, shape.column2, shape.row2 });
-			Assert.Equal(xlsx ? (int)ST_ShapeType.ellipse : 3, shape.shapeInfo.shapeType);
+			Assert.Equal(xlsx ? (int)xlsxShapeType.Ellipse : (int)xlsShapeType.Ellipse, shape.shapeInfo.shapeType);
 
 			Assert.Equal("42", Cell(document.ViewData[1], 0, 0).text[0].text);
 		}
