@@ -63,6 +63,7 @@ namespace JalvoRia.VBReport.Tests
 			sheet.PrintSetup.PaperSize = 9;
 			sheet.PrintSetup.Landscape = true;
 			sheet.PrintSetup.Scale = 80;
+			sheet.FitToPage = false;
 			sheet.SetRowBreak(9);
 			book.CreateSheet("Second").CreateRow(0).CreateCell(0).SetCellValue(42);
 
@@ -102,7 +103,7 @@ namespace JalvoRia.VBReport.Tests
 
 			ViewData vd = document.ViewData[0];
 			Assert.Equal("Report", vd.sheetName);
-			Assert.Equal(new object[] { 9, "A4", 2100, 2970, 0, 80 }, new object[] { vd.paperKind, vd.paperName, vd.paperWidthOrg, vd.paperHeightOrg, vd.orientation, vd.scale });
+			Assert.Equal(new object[] { 9, "A4", 2100, 2970, 0, 80, false }, new object[] { vd.paperKind, vd.paperName, vd.paperWidthOrg, vd.paperHeightOrg, vd.orientation, vd.scale, vd.fitToPage });
 			Assert.Equal(new[] { 10 }, vd.rowBreaks);
 
 			Assert.Equal("Title", Cell(vd, 0, 0).text[0].text);
