@@ -30,6 +30,10 @@ namespace JalvoRia.VBReport
 		// 見つからないフォントは既定の解決だと最初のファイルになるため、この機械にある次のフォントに替えます
 		private static readonly PdfSharpCore.Utils.FontResolver pdfResolver = new PdfSharpCore.Utils.FontResolver { NullIfFontNotFound = true };
 		private static readonly string[] pdfFallbacks = { "MS PGothic", "Arial", "DejaVu Sans" };
+		// 図形の破線（LineStyle の下位 4 ビット、線の太さの倍数）
+		private static readonly double[][] pdfDashes = { null, null, new double[] { 1, 1 }, new double[] { 3, 1 }, new double[] { 4, 3 },
+			new double[] { 4, 3, 1, 3 }, new double[] { 8, 3 }, new double[] { 8, 3, 1, 3 }, new double[] { 8, 3, 1, 3, 1, 3 }, null,
+			new double[] { 1, 2 }, new double[] { 1, 4 } };
 		private Dictionary<string, XFont> pdfFonts;
 		private ViewData pdfData;
 		private double pdfScale;
@@ -375,8 +379,9 @@ namespace JalvoRia.VBReport
 			if ((sl.style & 0xF) != 0 && sl.foreColor.A != 0)
 			{
 				pen = new XPen(XColor.FromArgb(sl.foreColor.R, sl.foreColor.G, sl.foreColor.B), Math.Max(sl.width, 3175) / 12700.0 * dpiX / 72 * pdfScale);
-				if ((sl.style & 0xF) != 1 && (sl.style & 0xF) != 9)
-					pen.DashStyle = XDashStyle.Dash;
+				int dash = (int)(sl.style & 0xF);
+				if (dash < pdfDashes.Length && pdfDashes[dash] != null)
+					pen.DashPattern = pdfDashes[dash];
 			}
 			Color fc = si.shapeFill.foreColor;
 			XBrush brush = fc.A != 0 && kind != "Line" && kind != "ValueCurve" ? new XSolidBrush(XColor.FromArgb(fc.R, fc.G, fc.B)) : null;
