@@ -105,9 +105,15 @@ namespace JalvoRia.VBReport
 			}
 			foreach (CellBox box in layout.cells)
 				PdfCellText(g, box);
-			if (frame)
+			if (frame && layout.shapes.Count != 0)
+			{
+				// 図形はページの境をまたぐので、余白の内側で切り取ります
+				g.Save();
+				g.IntersectClip(new XRect(layout.printArea.X, layout.printArea.Y, layout.printArea.Width, layout.printArea.Height));
 				foreach (ShapeBox shape in layout.shapes)
 					PdfShape(g, shape);
+				g.Restore();
+			}
 			foreach (HeaderFooterBox hf in layout.headerFooters)
 			{
 				var run = PdfRun(HeaderFooterText(hf.text, pageNo, total, pdfData.sheetName), hf.fontName, hf.fontPoint, hf.fontStyle, 0, XColors.Black);
