@@ -121,13 +121,9 @@ namespace JalvoRia.VBReport
 				for (int c = 0; c < maxCol; c++)
 				{
 					double w;
-					int px;
-					if (viewData.hiddenColumns.Contains(c))
-						px = 0;
-					else if (viewData.columnWidths.TryGetValue(c, out w))
-						px = (int)Math.Truncate((256 * w + Math.Truncate(128d / digit)) / 256 * digit);
-					else
-						px = ((int)Math.Truncate(viewData.defaultColumnWidth * digit) + 5 + 7) / 8 * 8;
+					if (!viewData.columnWidths.TryGetValue(c, out w))
+						w = viewData.defaultColumnWidth;
+					int px = viewData.hiddenColumns.Contains(c) ? 0 : (int)Math.Truncate((256 * w + Math.Truncate(128d / digit)) / 256 * digit);
 					s.colPos[c + 1] = s.colPos[c] + (int)Math.Round(px * dpiX / 96d);
 				}
 				s.rowPos = new int[maxRow + 1];
