@@ -1,5 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Media;
 using Rectangle = System.Drawing.Rectangle;
 
@@ -11,10 +12,6 @@ namespace JalvoRia.VBReport.Wpf
 	public class WpfView
 	{
 		private readonly WpfDraw draw = new WpfDraw();
-		private PageLayout layout;
-		private ViewData layoutData;
-		private int layoutPage;
-		private bool reCalc = true;
 		private int viewPage = 1;
 		private int dpiX = 96, dpiY = 96;
 		private int zoom = 100, scale = 100;
@@ -32,8 +29,8 @@ namespace JalvoRia.VBReport.Wpf
 		/// <summary>描画するドキュメント</summary>
 		public Document Document { set { document = value; } }
 
-		/// <summary>true で割付のキャッシュを捨てます</summary>
-		public bool ReCalc { set { reCalc = value; } }
+		/// <summary>true で割付のキャッシュを捨てます（View に渡します）</summary>
+		public bool ReCalc { set { View.ReCalc = value; } }
 
 		/// <summary>帳票の枠（罫線・塗りつぶし・図形）を表示する：1 表示、0 非表示（View に渡します）</summary>
 		public int ShowReportFrame
@@ -101,15 +98,8 @@ namespace JalvoRia.VBReport.Wpf
 		/// </summary>
 		internal void Draw(DrawingContext dc, ViewData viewData, int pageNo, int allPage)
 		{
-			if (reCalc || layout == null || layoutData != viewData || layoutPage != viewPage)
-			{
-				View.ViewPage = viewPage;
-				layout = View.GetPageLayout(viewData);
-				layoutData = viewData;
-				layoutPage = viewPage;
-				reCalc = false;
-			}
-			PageLayout pl = layout;
+			View.ViewPage = viewPage;
+			PageLayout pl = View.GetPageLayout(viewData);
 			// 単位: pageZoom = dblpageZoom = 96 で WpfDraw の換算は恒等になり、org は割付のピクセル、
 			// デバイス単位 = 割付のピクセル × zoom / 100（WPF の DIP）。割付の位置は拡大縮小済みなので、
 			// 拡大縮小率は複製した TextInfo の fontPoint と図形の線幅にだけ掛けます（int の zoom に掛けると丸めが出るため）。
@@ -128,7 +118,9 @@ namespace JalvoRia.VBReport.Wpf
 			draw.fontStyle = viewData.defFontStyle;
 			draw.fontULine = viewData.defFontULine;
 			bool frame = View.ShowReportFrame != 0;
-			// 印刷のプリンタ DC の既定の単位は 1/100 インチなので、ピクセル単位のフォントで測れるように一時的にピクセルにします
+			// 測る Graphics は View と共有なので、View.MeasureText と同じく lock し、プリンタ DC の既定の単位
+			// （1/100 インチ）をピクセル単位のフォントに合わせて一時的にピクセルにします
+			Monitor.Enter(graphics);
 			System.Drawing.GraphicsUnit unit = graphics.PageUnit;
 			graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
 			dc.PushTransform(new TranslateTransform(-Offset.X, -Offset.Y));
@@ -177,6 +169,7 @@ namespace JalvoRia.VBReport.Wpf
 			{
 				dc.Pop();
 				graphics.PageUnit = unit;
+				Monitor.Exit(graphics);
 				draw.drawingContext = null;
 			}
 		}
