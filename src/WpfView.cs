@@ -142,12 +142,7 @@ namespace JalvoRia.VBReport.Wpf
 				{
 					foreach (BorderLine b in pl.borders)
 						if (b.border != null && b.border.style != 0)
-						{
-							// LineOut2 は左から右・上から下の線を前提にするので、端点を並べ替えます
-							bool swap = b.x1 > b.x2 || b.x1 == b.x2 && b.y1 > b.y2;
-							int x1 = swap ? b.x2 : b.x1, y1 = swap ? b.y2 : b.y1, x2 = swap ? b.x1 : b.x2, y2 = swap ? b.y1 : b.y2;
-							draw.DrawBorder(Dd(x1), Dd(y1), Dd(x2), Dd(y2), b.border.style, b.border.color);
-						}
+							draw.DrawBorder(Dd(b.x1), Dd(b.y1), Dd(b.x2), Dd(b.y2), b.border.style, b.border.color);
 					foreach (ShapeBox sb in pl.shapes)
 					{
 						Drawing.ShapeInfo si = sb.shape.shapeInfo.Clone();
