@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Media;
 using Rectangle = System.Drawing.Rectangle;
@@ -124,6 +123,9 @@ namespace JalvoRia.VBReport.Wpf
 			System.Drawing.GraphicsUnit unit = graphics.PageUnit;
 			graphics.PageUnit = System.Drawing.GraphicsUnit.Pixel;
 			dc.PushTransform(new TranslateTransform(-Offset.X, -Offset.Y));
+			// 印刷可能範囲の外は描きません（Empty は切り取らない）
+			Rectangle cr = pl.clipRect.IsEmpty ? new Rectangle(0, 0, pl.paperWidth, pl.paperHeight) : pl.clipRect;
+			dc.PushClip(new RectangleGeometry(new System.Windows.Rect(Dd(cr.Left), Dd(cr.Top), Dd(cr.Width), Dd(cr.Height))));
 			try
 			{
 				if (frame)
@@ -153,7 +155,7 @@ namespace JalvoRia.VBReport.Wpf
 				Rectangle paper = Dev(new Rectangle(0, 0, pl.paperWidth, pl.paperHeight));
 				foreach (HeaderFooterBox hf in pl.headerFooters)
 				{
-					string str = Expand(hf.text, pageNo, allPage, viewData.sheetName);
+					string str = View.HeaderFooterText(hf.text, pageNo, allPage, viewData.sheetName);
 					if (str.Length == 0)
 						continue;
 					TextInfo[] text = { new TextInfo { text = str, fontName = hf.fontName, fontPoint = hf.fontPoint * s, fontStyle = hf.fontStyle, textColor = System.Drawing.Color.Black } };
@@ -162,6 +164,7 @@ namespace JalvoRia.VBReport.Wpf
 			}
 			finally
 			{
+				dc.Pop();
 				dc.Pop();
 				graphics.PageUnit = unit;
 				Monitor.Exit(graphics);
@@ -207,26 +210,6 @@ namespace JalvoRia.VBReport.Wpf
 				list.Add(c);
 			}
 			return list.Count == 0 ? null : list.ToArray();
-		}
-
-		/// <summary>ヘッダー・フッターの書式（&amp;P ページ番号、&amp;N 総ページ数、&amp;D 日付、&amp;T 時刻、&amp;A シート名、&amp;&amp;）を展開し、他の書式を除きます。</summary>
-		private static string Expand(string text, int pageNo, int allPage, string sheetName)
-		{
-			if (string.IsNullOrEmpty(text))
-				return "";
-			return Regex.Replace(text, "&(\"[^\"]*\"|\\d+|.)", m =>
-			{
-				switch (m.Value.Substring(1).ToUpperInvariant())
-				{
-					case "P": return pageNo.ToString();
-					case "N": return allPage.ToString();
-					case "D": return DateTime.Now.ToShortDateString();
-					case "T": return DateTime.Now.ToShortTimeString();
-					case "A": return sheetName;
-					case "&": return "&";
-					default: return "";
-				}
-			}, RegexOptions.Singleline);
 		}
 	}
 }
