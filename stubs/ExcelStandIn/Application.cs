@@ -84,7 +84,10 @@ namespace ExcelStandIn
 			if (target.GetType() == Book.GetType())
 				target = Book;
 			else
+			{
 				Copy(Book, target);
+				target.GetCreationHelper().CreateFormulaEvaluator().EvaluateAll();
+			}
 			Write(target, fileName);
 		}
 
