@@ -32,6 +32,8 @@ namespace JalvoRia.VBReport
 					si.shapeLine.arrowSizeS = (byte)(Escher(opt, 0x1D2) << 4 | Escher(opt, 0x1D3) << 6);
 					si.shapeLine.arrowSizeE = (byte)(Escher(opt, 0x1D4) << 4 | Escher(opt, 0x1D5) << 6);
 					si.shapeLine.width = (int)s.LineWidth;
+					si.yellowPoint1 = opt?.Lookup(0x147) == null ? DefaultAdjust(ss.ShapeType) : Escher(opt, 0x147);
+					si.yellowPoint2 = Escher(opt, 0x148);
 					si.shapeLine.foreColor = si.shapeLine.style == 0 ? Color.Empty : EscherColor(s.LineStyleColor);
 					si.shapeFill.style = s.IsNoFill ? 0u : 1u;
 					si.shapeFill.foreColor = s.IsNoFill ? Color.Empty : EscherColor(s.FillColor);
@@ -111,6 +113,23 @@ namespace JalvoRia.VBReport
 			{ "leftBracket", xlsxShapeType.LeftBracket }, { "rightBracket", xlsxShapeType.RightBracket },
 		};
 
+		// 調整値がないときの Office の既定値（21600 を全体とする値）。xls は MSOSPT の番号、xlsx は prstGeom の名前
+		private static readonly Dictionary<object, int> defaultAdjusts = new Dictionary<object, int>
+		{
+			{ 2, 3600 }, { "roundRect", 3600 }, { 5, 10800 }, { "triangle", 10800 }, { 7, 5400 }, { "parallelogram", 5400 },
+			{ 8, 5400 }, { "trapezoid", 5400 }, { 9, 5400 }, { "hexagon", 5400 }, { 10, 6326 }, { "octagon", 6326 },
+			{ 11, 5400 }, { "plus", 5400 }, { 16, 5400 }, { "cube", 5400 }, { 21, 3600 }, { "plaque", 3600 },
+			{ 22, 5400 }, { "can", 5400 }, { 65, 18900 }, { "foldedCorner", 18000 }, { 84, 2700 }, { "bevel", 2700 },
+			{ 85, 1800 }, { "leftBracket", 1800 }, { 86, 1800 }, { "rightBracket", 1800 },
+			{ 185, 3600 }, { "bracketPair", 3600 }, { 186, 1800 }, { "bracePair", 1800 },
+		};
+
+		private static int DefaultAdjust(object shape)
+		{
+			int value;
+			return defaultAdjusts.TryGetValue(shape, out value) ? value : 0;
+		}
+
 		private static readonly System.Reflection.MethodInfo getOptRecord = typeof(HSSFShape).GetMethod("GetOptRecord",
 			System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
 
@@ -162,13 +181,15 @@ namespace JalvoRia.VBReport
 			{
 				if (!connector && xlsxShapes.TryGetValue(sp.prstGeom.prst.ToString(), out type))
 					si.shapeType = (int)type;
+				si.yellowPoint1 = DefaultAdjust(sp.prstGeom.prst.ToString());
 				var gd = sp.prstGeom.avLst?.gd;
 				for (int i = 0; gd != null && i < gd.Count && i < 2; i++)
 				{
 					int v;
 					if (gd[i].fmla != null && gd[i].fmla.StartsWith("val ") && int.TryParse(gd[i].fmla.Substring(4), out v))
 					{
-						if (i == 0) si.yellowPoint1 = (int)(v * 21600L / 100000);
+						// 折り返しの位置は、Excel の値（折り返しの大きさ）の反対側から測ります
+						if (i == 0) si.yellowPoint1 = si.shapeType == (int)xlsxShapeType.Edge ? 21600 - (int)(v * 21600L / 100000) : (int)(v * 21600L / 100000);
 						else si.yellowPoint2 = (int)(v * 21600L / 100000);
 					}
 				}

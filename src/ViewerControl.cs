@@ -3044,13 +3044,13 @@ namespace JalvoRia.VBReport.Wpf
 		private void PreviewControl_SizeChanged(object sender, SizeChangedEventArgs e)
         {
 			bounds = e.NewSize;
-			// Toolbar row 32 plus 8 per icon step, and 24 for the status bar; rows that are not
-			// visible are subtracted so the page area stays right.
+			// Toolbar row 32 plus 8 per icon step, and 24 for the status bar; hidden rows (height 0,
+			// still IsVisible) are subtracted so the page area stays right.
 			var offsetFooter = 56 + (int)this.toolbarIcon * 8;
 
-			if (this.toolStrip.IsVisible == false)
+			if (this.showToolBar == false)
 				offsetFooter -= 32 + (int)this.toolbarIcon * 8;
-			if (this.statusStrip.IsVisible == false)
+			if (this.showStatusBar == false)
 				offsetFooter -= 24;
 
 			bounds.Height = Math.Max(0, bounds.Height - offsetFooter);

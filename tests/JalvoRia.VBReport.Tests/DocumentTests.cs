@@ -56,7 +56,7 @@ namespace JalvoRia.VBReport.Tests
 			IDrawing drawing = sheet.CreateDrawingPatriarch();
 			IClientAnchor anchor = drawing.CreateAnchor(0, 0, 0, 0, 1, 5, 3, 8);
 			if (xlsx)
-				((XSSFDrawing)drawing).CreateSimpleShape((XSSFClientAnchor)anchor).ShapeType = (int)ST_ShapeType.ellipse;
+				((XSSFDrawing)drawing).CreateSimpleShape((XSSFClientAnchor)anchor).ShapeType = (int)ST_ShapeType.roundRect;
 			else
 				((HSSFPatriarch)drawing).CreateSimpleShape((HSSFClientAnchor)anchor).ShapeType = HSSFSimpleShape.OBJECT_TYPE_OVAL;
 
@@ -133,7 +133,9 @@ namespace JalvoRia.VBReport.Tests
 
 			ShapeData shape = vd.shapes.Single();
 			Assert.Equal(new[] { 1, 5, 3, 8 }, new[] { shape.column1, shape.row1, shape.column2, shape.row2 });
-			Assert.Equal(xlsx ? (int)xlsxShapeType.Ellipse : (int)xlsShapeType.Ellipse, shape.shapeInfo.shapeType);
+			Assert.Equal(xlsx ? (int)xlsxShapeType.FoldedCorner : (int)xlsShapeType.Ellipse, shape.shapeInfo.shapeType);
+			// 調整値のない角丸四角形は Office の既定の丸み
+			Assert.Equal(xlsx ? 3600 : 0, shape.shapeInfo.yellowPoint1);
 
 			Assert.Equal("42", Cell(document.ViewData[1], 0, 0).text[0].text);
 		}
