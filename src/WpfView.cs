@@ -125,7 +125,7 @@ namespace JalvoRia.VBReport.Wpf
 			dc.PushTransform(new TranslateTransform(-Offset.X, -Offset.Y));
 			// 印刷可能範囲の外は描きません（Empty は切り取らない）
 			Rectangle cr = pl.clipRect.IsEmpty ? new Rectangle(0, 0, pl.paperWidth, pl.paperHeight) : pl.clipRect;
-			dc.PushClip(new RectangleGeometry(new System.Windows.Rect(Dd(cr.Left), Dd(cr.Top), Dd(cr.Width), Dd(cr.Height))));
+			dc.PushClip(new RectangleGeometry(new System.Windows.Rect(Dd(cr.Left), DdY(cr.Top), Dd(cr.Width), DdY(cr.Height))));
 			try
 			{
 				if (frame)
@@ -144,7 +144,7 @@ namespace JalvoRia.VBReport.Wpf
 				{
 					foreach (BorderLine b in pl.borders)
 						if (b.border != null && b.border.style != 0)
-							draw.DrawBorder(Dd(b.x1), Dd(b.y1), Dd(b.x2), Dd(b.y2), b.border.style, b.border.color);
+							draw.DrawBorder(Dd(b.x1), DdY(b.y1), Dd(b.x2), DdY(b.y2), b.border.style, b.border.color);
 					foreach (ShapeBox sb in pl.shapes)
 					{
 						Drawing.ShapeInfo si = sb.shape.shapeInfo.Clone();
@@ -183,10 +183,16 @@ namespace JalvoRia.VBReport.Wpf
 			return v * zoom / 100d;
 		}
 
+		/// <summary>縦の割付のピクセル（dpiY）をデバイス単位にします（印刷では dpiX と異なることがあります）。</summary>
+		private double DdY(int v)
+		{
+			return v * zoom / 100d * dpiX / dpiY;
+		}
+
 		/// <summary>割付の矩形を右下の座標を持つデバイス単位の矩形にします。</summary>
 		private Rectangle Dev(Rectangle r)
 		{
-			return new Rectangle(D(r.Left), D(r.Top), D(r.Right), D(r.Bottom));
+			return new Rectangle(D(r.Left), (int)Math.Round(DdY(r.Top)), D(r.Right), (int)Math.Round(DdY(r.Bottom)));
 		}
 
 		/// <summary>割付の矩形を右下の座標を持つ矩形にします（TextOut の org）。</summary>
