@@ -40,8 +40,6 @@ namespace JalvoRia.VBReport
 		public ViewGraphics ViewGraphics { get; set; }
 		/// <summary>標準フォントの数字 1 文字の幅（割付の解像度のピクセル）</summary>
 		public int CharWidth { get; private set; }
-		public int DpiX { get { return dpiX; } }
-		public int DpiY { get { return dpiY; } }
 
 		// シートの割付の結果（位置は拡大縮小前の割付のピクセル）
 		private class Sheet
@@ -198,7 +196,7 @@ namespace JalvoRia.VBReport
 				PageLayout pl;
 				if (s.pages.TryGetValue(pageNo, out pl))
 					return pl;
-				pl = new PageLayout { sheetNo = s.sheetNo, pageNo = pageNo, paperWidth = s.paperW, paperHeight = s.paperH, scale = s.scale };
+				pl = new PageLayout { paperWidth = s.paperW, paperHeight = s.paperH, scale = s.scale };
 				pl.printArea = new Rectangle(s.mL, s.mT, s.paperW - s.mL - s.mR, s.paperH - s.mT - s.mB);
 				Rectangle inv = InvalidArea;
 				if (!OverFit)
@@ -550,11 +548,9 @@ namespace JalvoRia.VBReport
 		public ViewGraphics(Graphics graphics, GraphicsMode mode)
 		{
 			Graphics = graphics;
-			Mode = mode;
 		}
 
 		public Graphics Graphics { get; private set; }
-		public GraphicsMode Mode { get; private set; }
 	}
 
 	/// <summary>
@@ -562,9 +558,6 @@ namespace JalvoRia.VBReport
 	/// </summary>
 	public class PageLayout
 	{
-		/// <summary>シート番号とシート内のページ番号</summary>
-		public int sheetNo;
-		public int pageNo;
 		/// <summary>用紙の大きさ</summary>
 		public int paperWidth;
 		public int paperHeight;

@@ -20,7 +20,7 @@ namespace JalvoRia.VBReport.Wpf
 		private volatile string defFontName = "";
 		private double defFontPoint = 11;
 		private int defFontStyle, defFontULine;
-		internal int charWidth, displayDpiX = 96, displayDpiY = 96;
+		private int charWidth, displayDpiX = 96, displayDpiY = 96;
 
 		/// <summary>割付を行う View</summary>
 		public View View { get; set; }
