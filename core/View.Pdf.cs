@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using JalvoRia.VBReport.Drawing;
 using PdfSharpCore.Drawing;
+using PdfSharpCore.Fonts;
 using PdfSharpCore.Pdf;
 
 namespace JalvoRia.VBReport
@@ -27,9 +28,6 @@ namespace JalvoRia.VBReport
 		// 塗りつぶしのパターン 2～18 の前景色の割合（1/16）：網目は色を混ぜて近似します
 		private static readonly int[] pdfCoverage = { 8, 12, 4, 8, 8, 8, 8, 12, 12, 4, 4, 4, 4, 7, 6, 2, 1 };
 
-		// 見つからないフォントは既定の解決だと最初のファイルになるため、この機械にある次のフォントに替えます
-		private static readonly PdfSharpCore.Utils.FontResolver pdfResolver = new PdfSharpCore.Utils.FontResolver { NullIfFontNotFound = true };
-		private static readonly string[] pdfFallbacks = { "MS PGothic", "Arial", "DejaVu Sans" };
 		// 図形の破線（LineStyle の下位 4 ビット、線の太さの倍数）
 		private static readonly double[][] pdfDashes = { null, null, new double[] { 1, 1 }, new double[] { 3, 1 }, new double[] { 4, 3 },
 			new double[] { 4, 3, 1, 3 }, new double[] { 8, 3 }, new double[] { 8, 3, 1, 3 }, new double[] { 8, 3, 1, 3, 1, 3 }, null,
@@ -55,6 +53,7 @@ namespace JalvoRia.VBReport
 			if (pages.Count == 0)
 				return ErrorNo.ReportDefLessthan;
 			int viewPage = ViewPage;
+			GlobalFontSettings.FontResolver = PdfFontResolver.Instance;
 			pdfFonts = new Dictionary<string, XFont>();
 			try
 			{
@@ -216,17 +215,15 @@ namespace JalvoRia.VBReport
 			};
 		}
 
-		private XFont PdfFont(PdfTextRun run, double factor)
+		// 文字 t[i] のあるフォント（セルのフォントか代わりのフォント）
+		private XFont PdfFont(PdfTextRun run, string t, int i, double factor)
 		{
-			string key = run.fontName + "|" + run.size * factor + "|" + (int)run.style;
+			int ch = i >= t.Length ? ' ' : char.IsSurrogatePair(t, i) ? char.ConvertToUtf32(t, i) : t[i];
+			string name = PdfFontResolver.Instance.Family(run.fontName, ch);
+			string key = name + "|" + run.size * factor + "|" + (int)run.style;
 			XFont font;
 			if (!pdfFonts.TryGetValue(key, out font))
-			{
-				string name = run.fontName;
-				if (pdfResolver.ResolveTypeface(name, false, false) == null)
-					name = Array.Find(pdfFallbacks, f => pdfResolver.ResolveTypeface(f, false, false) != null) ?? name;
 				pdfFonts[key] = font = new XFont(name, run.size * factor, run.style);
-			}
 			return font;
 		}
 
@@ -319,8 +316,6 @@ namespace JalvoRia.VBReport
 			PdfTextLine line = null;
 			foreach (PdfTextRun run in runs)
 			{
-				XFont font = PdfFont(run, factor);
-				double ascent = font.Size * font.Metrics.Ascent / font.Metrics.UnitsPerEm, height = font.GetHeight();
 				string t = run.text;
 				for (int i = 0; i <= t.Length; )
 				{
@@ -330,6 +325,9 @@ namespace JalvoRia.VBReport
 						if (i < t.Length && t[i] == '\n')
 							i++;
 					}
+					// 同じフォントの文字を 1 つの区切りにします
+					XFont font = PdfFont(run, t, i, factor);
+					double ascent = font.Size * font.Metrics.Ascent / font.Metrics.UnitsPerEm, height = font.GetHeight();
 					line.ascent = Math.Max(line.ascent, ascent);
 					line.height = Math.Max(line.height, height);
 					if (i >= t.Length)
@@ -343,7 +341,7 @@ namespace JalvoRia.VBReport
 					// 英数字の語はまとめ、空白と全角文字は 1 文字ずつ折り返します
 					Func<char, bool> word = ch => ch > ' ' && (ch < 0x2E80 || ch >= 0xD800);
 					if (!vertical && word(t[i]))
-						while (j < t.Length && word(t[j]))
+						while (j < t.Length && word(t[j]) && (char.IsLowSurrogate(t[j]) || PdfFont(run, t, j, factor) == font))
 							j++;
 					string token = t.Substring(i, j - i);
 					double tw = g.MeasureString(token, font).Width;
@@ -357,7 +355,7 @@ namespace JalvoRia.VBReport
 						}
 					}
 					PdfTextPiece last = line.pieces.Count > 0 ? line.pieces[line.pieces.Count - 1] : null;
-					if (last != null && last.run == run)
+					if (last != null && last.run == run && last.font == font)
 					{
 						last.text += token;
 						last.width += tw;

@@ -64,8 +64,8 @@ namespace JalvoRia.VBReport.Tests
 			return sb.ToString();
 		}
 
-		// 埋め込みフォントの文字はグリフ番号なので、フォントの ToUnicode で文字に戻します
-		private static string Text(PdfPage page)
+		// 埋め込みフォントの文字はグリフ番号なので、フォントの ToUnicode で文字に戻します。withFont では書体名を「[名前]」で前に付けます
+		private static string Text(PdfPage page, bool withFont = false)
 		{
 			var maps = new Dictionary<string, Dictionary<int, char>>();
 			PdfDictionary fonts = page.Elements.GetDictionary("/Resources").Elements.GetDictionary("/Font");
@@ -84,7 +84,11 @@ namespace JalvoRia.VBReport.Tests
 			Dictionary<int, char> font = null;
 			foreach (Match m in Regex.Matches(Content(page), "(/\\w+) [\\d.]+ Tf|<(\\w*)> Tj"))
 				if (m.Groups[1].Success)
+				{
 					font = maps[m.Groups[1].Value];
+					if (withFont)
+						text.Append('[').Append(fonts.Elements.GetDictionary(m.Groups[1].Value).Elements.GetName("/BaseFont").Substring(8)).Append(']');
+				}
 				else
 					for (int i = 0; i < m.Groups[2].Length; i += 4)
 						text.Append(font[Convert.ToInt32(m.Groups[2].Value.Substring(i, 4), 16)]).Append(i + 4 < m.Groups[2].Length ? "" : " ");
@@ -122,6 +126,45 @@ namespace JalvoRia.VBReport.Tests
 			PdfPage page = Save(view).Pages[0];
 			Assert.Equal(frame == 1, Content(page).Contains("1 1 0 rg"));
 			Assert.Contains("Alpha", Text(page));
+		}
+
+		// セルのフォントが日本語名でも、この機械にないときも、.ttc の中にあるときも、どの文字もその文字のあるフォントで書きます
+		[Fact]
+		public void EveryCharacterIsWrittenInAFontThatHasIt()
+		{
+			var book = new XSSFWorkbook();
+			ISheet sheet = book.CreateSheet("請求");
+			string[][] cells = {
+				new[] { "ＭＳ Ｐゴシック", "請求書 合計金額" }, new[] { "IPAゴシック", "合計" },
+				new[] { "WenQuanYi Micro Hei", "小計" }, new[] { "DejaVu Sans", "Total 税込" } };
+			for (int i = 0; i < cells.Length; i++)
+			{
+				IFont font = book.CreateFont();
+				font.FontName = cells[i][0];
+				ICellStyle style = book.CreateCellStyle();
+				style.SetFont(font);
+				ICell cell = sheet.CreateRow(i).CreateCell(0);
+				cell.SetCellValue(cells[i][1]);
+				cell.CellStyle = style;
+			}
+			sheet.Header.Left = "請求書";
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+			using (var stream = File.Create(path))
+				book.Write(stream);
+			var document = new Document();
+			document.Open(path);
+			document.Close();
+			File.Delete(path);
+
+			string text = Text(Save(new View { Document = document }).Pages[0], true);
+			// どの文字も ToUnicode で元に戻り（グリフのないフォントでは 0 番のグリフになって戻りません）、
+			// 日本語名のセルのフォント、.ttc の中のフォント、英字はセルのフォントで日本語だけ代わりのフォント、ヘッダーも代わりのフォントです
+			Assert.Equal("請求書合計金額合計小計Total税込請求書", Regex.Replace(text, "\\[[^\\]]*\\]| ", ""));
+			Assert.Contains("[IPAPGothic]請求書 ", text);
+			Assert.Contains("[IPAGothic]合計 ", text);
+			Assert.Contains("[WenQuanYi Micro Hei]小計 ", text);
+			Assert.Contains("[DejaVu Sans]Total  [IPAPGothic]税込 ", text);
+			Assert.EndsWith("[IPAPGothic]請求書 ", text);
 		}
 
 		[Fact]
