@@ -13,6 +13,7 @@ namespace JalvoRia.VBReport.Wpf
 		private const double margin = 8;
 		private int dpiX = 600, dpiY = 600;
 		private volatile bool isDrawing;
+		private volatile int allPage;
 
 		/// <summary>ページを描く WpfView</summary>
 		public WpfView WPFView { get; set; }
@@ -22,8 +23,18 @@ namespace JalvoRia.VBReport.Wpf
 		public ViewData ViewData { get; set; }
 		/// <summary>表示するページ（全体での 1 からの番号）</summary>
 		public int CurrentPage { get; set; }
-		/// <summary>総ページ数（作業スレッドから設定されます）</summary>
-		public int AllPage { get; set; }
+		/// <summary>総ページ数（作業スレッドから設定されます）。変わるとヘッダー・フッターの &amp;N のために描き直します</summary>
+		public int AllPage
+		{
+			get { return allPage; }
+			set
+			{
+				if (allPage == value)
+					return;
+				allPage = value;
+				Dispatcher.BeginInvoke(new Action(InvalidateVisual));
+			}
+		}
 		/// <summary>倍率（割付のピクセルから WPF の単位への百分率）</summary>
 		public int Zoom { get; set; }
 		/// <summary>デバイスの印刷できない余白（左、上、右、下、割付のピクセル）</summary>
