@@ -87,7 +87,7 @@ namespace JalvoRia.VBReport
 				workbook.Write(stream, true);
 		}
 
-		/// <summary>シートの作業ファイルを書き出します。</summary>
+		/// <summary>シートの作業ファイル（ブック全体で、このシートを選んだもの）を書き出します。</summary>
 		public void Save(int sheetNo)
 		{
 			ReportInfo info = reportInfo[sheetNo];
@@ -98,11 +98,9 @@ namespace JalvoRia.VBReport
 				memory.Position = 0;
 				copy = WorkbookFactory.Create(memory);
 			}
-			for (int i = copy.NumberOfSheets - 1; i >= 0; i--)
-				if (i != sheetNo)
-					copy.RemoveSheetAt(i);
-			copy.SetActiveSheet(0);
-			copy.SetSelectedTab(0);
+			// ほかのシートを参照する式のために、全シートを残してこのシートを選びます
+			copy.SetActiveSheet(sheetNo);
+			copy.SetSelectedTab(sheetNo);
 			if (info.fileName == "")
 				info.fileName = Path.Combine(Path.GetTempPath(), "VBReport_" + Guid.NewGuid().ToString("N") + "." + ExcelFileType);
 			using (var stream = new FileStream(info.fileName, FileMode.Create, FileAccess.Write))

@@ -51,9 +51,25 @@ namespace JalvoRia.VBReport
 			});
 		}
 
-		/// <summary>シートの作業ファイルを Excel で開き、再計算して保存します（値は Document.ReadData で読み直します）。</summary>
+		/// <summary>
+		/// シートの作業ファイルを Excel で開き、再計算して保存します（値は Document.ReadData で読み直します）。
+		/// 作業ファイルがまだない（fileName が ""、Ol モード）ときは、viewData のシートの作業ファイルを先に書き出します。
+		/// </summary>
 		public ErrorNo Save(string fileName, ViewData viewData)
 		{
+			int sheetNo = document.ViewData.IndexOf(viewData);
+			if (fileName.Length == 0 && sheetNo >= 0)
+			{
+				try
+				{
+					document.Save(sheetNo);
+				}
+				catch
+				{
+					return ErrorNo.NotFoundFile;
+				}
+				fileName = document.ReportInfo[sheetNo].fileName;
+			}
 			return Save(fileName);
 		}
 

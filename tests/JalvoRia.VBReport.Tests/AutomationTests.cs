@@ -26,7 +26,7 @@ namespace JalvoRia.VBReport.Tests
 			Directory.Delete(dir, true);
 		}
 
-		// Each sheet holds A1 = 2 and A2 = A1*3.
+		// Each sheet holds A1 = 2 and A2 = A1*3; Sheet2 also B1 = Sheet1!A2*10.
 		private Document Open(int sheets)
 		{
 			string file = Path.Combine(dir, "report.xlsx");
@@ -36,6 +36,8 @@ namespace JalvoRia.VBReport.Tests
 				ISheet sheet = book.CreateSheet("Sheet" + i);
 				sheet.CreateRow(0).CreateCell(0).SetCellValue(2);
 				sheet.CreateRow(1).CreateCell(0).SetCellFormula("A1*3");
+				if (i == 2)
+					sheet.GetRow(0).CreateCell(1).SetCellFormula("Sheet1!A2*10");
 			}
 			using (var stream = File.Create(file))
 				book.Write(stream);
@@ -73,6 +75,33 @@ namespace JalvoRia.VBReport.Tests
 			Assert.Equal(15, Read(work).GetSheetAt(0).GetRow(1).GetCell(0).NumericCellValue);
 			CellData cell = doc.ViewData[0].cells.Single(c => c.row == 1 && c.column == 0);
 			Assert.Equal("15", string.Concat(cell.text.Select(t => t.text)));
+		}
+
+		// The loop SavePdfExecute runs: in Ol mode (the default) the automation writes each sheet's work file,
+		// in Ip mode the document does; either way the work file keeps the sheet a formula refers to.
+		[Theory]
+		[InlineData(ReportMode.Ol)]
+		[InlineData(ReportMode.Ip)]
+		public void EverySheetIsRecalculatedForThePdfInBothModes(ReportMode mode)
+		{
+			Document doc = Open(2);
+			doc.ReportMode = mode;
+			doc.Automation.InitExcelAutomation();
+			for (int count = 0; count < doc.ReportInfo.Count; count++)
+			{
+				ReportInfo info = doc.ReportInfo[count];
+				if (!info.isSaved && doc.ReportMode == ReportMode.Ip)
+					doc.Save(count);
+				Assert.Equal(ErrorNo.Ok, doc.Automation.Save(info.fileName, doc.ViewData[count]));
+				doc.ReadData(count);
+			}
+			doc.Automation.CloseExcelAutomation();
+
+			Assert.Equal(ErrorNo.Ok, doc.ErrorNo);
+			Func<int, int, int, string> text = (sheet, row, column) =>
+				string.Concat(doc.ViewData[sheet].cells.Single(c => c.row == row && c.column == column).text.Select(t => t.text));
+			Assert.Equal("6", text(0, 1, 0));
+			Assert.Equal("60", text(1, 0, 1));
 		}
 
 		[Fact]

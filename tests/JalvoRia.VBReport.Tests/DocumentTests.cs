@@ -158,8 +158,9 @@ namespace JalvoRia.VBReport.Tests
 			IWorkbook work;
 			using (var stream = File.OpenRead(info.fileName))
 				work = WorkbookFactory.Create(stream);
-			Assert.Equal(1, work.NumberOfSheets);
-			work.GetSheetAt(0).GetRow(0).GetCell(0).SetCellValue(43);
+			Assert.Equal(2, work.NumberOfSheets);
+			Assert.Equal(1, work.ActiveSheetIndex);
+			work.GetSheet("Second").GetRow(0).GetCell(0).SetCellValue(43);
 			using (var stream = File.Create(info.fileName))
 				work.Write(stream);
 
