@@ -88,7 +88,7 @@ namespace JalvoRia.VBReport
 		}
 
 		/// <summary>TrueType コレクション（'ttcf'）から index 番目の書体を取り出し、1 書体のフォントファイルにします。</summary>
-		internal static byte[] Face(byte[] data, int index)
+		private static byte[] Face(byte[] data, int index)
 		{
 			if (Read(data, 0) != 0x74746366)
 				return data;

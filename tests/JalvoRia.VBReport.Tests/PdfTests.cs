@@ -14,6 +14,19 @@ namespace JalvoRia.VBReport.Tests
 {
 	public class PdfTests
 	{
+		// ブックをファイルに書いて Document で開きます
+		private static Document Load(IWorkbook book)
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
+			using (var stream = File.Create(path))
+				book.Write(stream);
+			var document = new Document();
+			document.Open(path);
+			document.Close();
+			File.Delete(path);
+			return document;
+		}
+
 		// 1 枚目：A4 横、行 0 と改ページ後の行 20 に文字、黄色の塗りつぶし、フッター。2 枚目：レター縦
 		private static View Open(out List<PageData> pages)
 		{
@@ -32,14 +45,7 @@ namespace JalvoRia.VBReport.Tests
 			ISheet second = book.CreateSheet("Second");
 			second.CreateRow(0).CreateCell(0).SetCellValue("Gamma");
 			second.PrintSetup.PaperSize = 1;
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
-			using (var stream = File.Create(path))
-				book.Write(stream);
-
-			var document = new Document();
-			document.Open(path);
-			document.Close();
-			File.Delete(path);
+			Document document = Load(book);
 			var view = new View { Document = document };
 			pages = new List<PageData>();
 			for (int i = 0; i < document.ViewData.Count; i++)
@@ -148,15 +154,7 @@ namespace JalvoRia.VBReport.Tests
 				cell.CellStyle = style;
 			}
 			sheet.Header.Left = "請求書";
-			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xlsx");
-			using (var stream = File.Create(path))
-				book.Write(stream);
-			var document = new Document();
-			document.Open(path);
-			document.Close();
-			File.Delete(path);
-
-			string text = Text(Save(new View { Document = document }).Pages[0], true);
+			string text = Text(Save(new View { Document = Load(book) }).Pages[0], true);
 			// どの文字も ToUnicode で元に戻り（グリフのないフォントでは 0 番のグリフになって戻りません）、
 			// 日本語名のセルのフォント、.ttc の中のフォント、英字はセルのフォントで日本語だけ代わりのフォント、ヘッダーも代わりのフォントです
 			Assert.Equal("請求書合計金額合計小計Total税込請求書", Regex.Replace(text, "\\[[^\\]]*\\]| ", ""));
