@@ -134,9 +134,15 @@ namespace JalvoRia.VBReport.Wpf
 
 		/// <summary>
 		/// One entry per preview page across all sheets, mapping the global page index to its sheet
-		/// and sheet-local page; filled by Run on a worker thread.
+		/// and sheet-local page; filled by Run on a worker thread. Run and the UI thread take it
+		/// under lock (pageArray).
 		/// </summary>
 		private List<PageData> pageArray = new List<PageData>();
+		/// <summary>
+		/// Raised by each Run under lock (pageArray); a Run whose number is no longer current was
+		/// replaced by a device change and leaves pageArray and allPage to the newer one.
+		/// </summary>
+		private volatile int runGeneration;
 		private string printPageInfo = "";
 
 		[DllImport("gdi32.dll", EntryPoint = "GetDeviceCaps")]
@@ -1571,12 +1577,14 @@ namespace JalvoRia.VBReport.Wpf
 				{
 					if(!ExcelAutomation.IsInstalled)
 					{
+						this.document.IsViewing = false;
 						this.SetError(ErrorNo.NotFoundExcel);
 						return;
 					}
 					// xlsx needs spreadsheet application version 12 or later.
 					if (this.GetExcelAppVersion() < 12 && this.document.ExcelFileType == ExcelFileType.xlsx)
 					{
+						this.document.IsViewing = false;
 						this.SetError(ErrorNo.xlsxNotSupportedOldExcel);
 						return;
 					}
@@ -1955,8 +1963,8 @@ namespace JalvoRia.VBReport.Wpf
 
 			try
 			{
-				// The stream is created here and closed by SavePdfExecute on every path that
-				// reaches it.
+				// The stream is created here and closed here too, also when SavePdf refuses the
+				// save before writing.
 				fileStream = new FileStream(fileName, FileMode.Create);
 			}
 			catch
@@ -1966,7 +1974,9 @@ namespace JalvoRia.VBReport.Wpf
 				return ErrorNo;
 			}
 
-			return SavePdf(fileStream);
+			error = SavePdf(fileStream);
+			fileStream.Close();
+			return error;
 		}
 
 		/// <summary>
@@ -2394,11 +2404,14 @@ namespace JalvoRia.VBReport.Wpf
 								catch
 								{
 									error = ErrorNo.Run;
-									// This break leaves the foreach and abandons the remaining
-									// pages of the batch.
+									// This break leaves the page loop and abandons the remaining
+									// pages; finally still ends the batch, so the job is finished.
 									break;
 								}
-								doc2.EndBatchWrite();
+								finally
+								{
+									doc2.EndBatchWrite();
+								}
 								printDataList.Clear();
 								printDataCount = 0;
 							}
@@ -2436,6 +2449,7 @@ namespace JalvoRia.VBReport.Wpf
 						}
 						catch
 						{
+							error = ErrorNo.Run;
 							break;
 						}
 
@@ -2467,8 +2481,10 @@ namespace JalvoRia.VBReport.Wpf
 								error = ErrorNo.Run;
 								break;
 							}
-
-							visualsToxpsDocument.EndBatchWrite();
+							finally
+							{
+								visualsToxpsDocument.EndBatchWrite();
+							}
 							printDataList.Clear();
 							printDataCount = 0;
 						}
@@ -3976,11 +3992,15 @@ namespace JalvoRia.VBReport.Wpf
 
 			currentPage = pageValue;
 
-			if (this.pageArray.Count < currentPage)
-				return;
+			int sheetNo;
+			lock (pageArray)
+			{
+				if (this.pageArray.Count < currentPage)
+					return;
 
-			nowPage = pageArray[currentPage - 1].pageNo;
-			int sheetNo = pageArray[currentPage - 1].sheetNo;
+				nowPage = pageArray[currentPage - 1].pageNo;
+				sheetNo = pageArray[currentPage - 1].sheetNo;
+			}
 			viewData = document.ViewData[sheetNo];
 			this.previewControl.ViewData = viewData;
 			this.previewControl.CurrentPage = currentPage;
@@ -4412,7 +4432,7 @@ namespace JalvoRia.VBReport.Wpf
 		private PaperInfo GetPaperInfo(PageMediaSize pageMediaSize)
 		{
 			// Named media map to a driver kind; unnamed ones are matched by size.
-			int rawKind = GetRawKind(pageMediaSize.PageMediaSizeName.Value);
+			int rawKind = pageMediaSize.PageMediaSizeName.HasValue ? GetRawKind(pageMediaSize.PageMediaSizeName.Value) : 0;
 
 			if (rawKind != 0)
             {
@@ -5262,15 +5282,20 @@ namespace JalvoRia.VBReport.Wpf
 
 		private void Run()
 		{
-			allPage = 0;
+			int generation;
+			lock (pageArray)
+			{
+				generation = ++runGeneration;
+				allPage = 0;
+				pageArray.Clear();
+			}
 			int count = 0;
-			pageArray.Clear();
 			ViewData pageViewData = null;
 			bool isValid = false;
 
 			// Sheets are laid out one by one on this worker thread; while the document is open
 			// GetViewData keeps returning true so later sheets are picked up.
-			while (GetViewData(count, ref pageViewData, ref isValid))
+			while (generation == runGeneration && GetViewData(count, ref pageViewData, ref isValid))
 			{
 				// Stops when the document is invalid or no printer exists.
 				if (isValid == false || printerCount == 0)
@@ -5286,7 +5311,17 @@ namespace JalvoRia.VBReport.Wpf
 						{
 							pageViewData.PageRectClear();
 							SetPaperSize(pageViewData);
-							allPage += view.MakeItem(pageViewData, count, ref pageArray);
+							// The sheet is laid out into its own list, so the UI thread is not
+							// held while it lays out, and its pages are added under the lock.
+							List<PageData> sheetPages = new List<PageData>();
+							int sheetPageCount = view.MakeItem(pageViewData, count, ref sheetPages);
+							lock (pageArray)
+							{
+								if (generation != runGeneration)
+									return;
+								pageArray.AddRange(sheetPages);
+								allPage += sheetPageCount;
+							}
 							wpfView.SetDefaultFont(
 								pageViewData.defFontName,
 								pageViewData.defFontPoint,
@@ -5308,9 +5343,14 @@ namespace JalvoRia.VBReport.Wpf
 					Thread.Sleep(1);
 				}
 			}
-			// Idling is set last so PageCount and SyncOutputBefore see the final count.
-			this.previewControl.AllPage = allPage;
-			this.viewerStatus = ViewerStatus.Idling;
+			lock (pageArray)
+			{
+				if (generation != runGeneration)
+					return;
+				// Idling is set last so PageCount and SyncOutputBefore see the final count.
+				this.previewControl.AllPage = allPage;
+				this.viewerStatus = ViewerStatus.Idling;
+			}
 		}
 
 		private bool GetViewData(int count, ref ViewData getViewData, ref bool isValid)

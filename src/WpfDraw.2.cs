@@ -303,7 +303,7 @@ namespace JalvoRia.VBReport.Wpf
                             {
                                 // colTurn is 1 for a column that ends at an explicit newline.
                                 // Scatter spacing skips those columns.
-                                colTurn.Add(1);
+                                colTurn[rowCount] = 1;
                                 charNumInRow++;
                                 charUlineEnd = charNumInRow;
                             }
@@ -527,10 +527,9 @@ namespace JalvoRia.VBReport.Wpf
                         currentFontPointR = currentFontPoint;
                         if (((currentFontStyle & (int)Define.FontStyle.Subscript) != 0) || ((currentFontStyle & (int)Define.FontStyle.Superscript) != 0))
                         {
-                            // This pass halves the size for sub and superscript, while the other
-                            // passes use two thirds. The size only feeds squareWidth and the
-                            // fallback cell.
-                            currentFontPointR /= 2;
+                            // Sub and superscript are measured at two thirds, the size they are
+                            // drawn at. The size feeds squareWidth and the fallback cell.
+                            currentFontPointR = currentFontPointR * 2 / (double)3;
                         }
                         drawingFontStyle = System.Drawing.FontStyle.Regular;
                         if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)

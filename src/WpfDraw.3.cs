@@ -426,6 +426,7 @@ namespace JalvoRia.VBReport.Wpf
                         myBrush.ViewportUnits = System.Windows.Media.BrushMappingMode.Absolute;
                         // 12700 units make one point, so the stroke width is passed in points.
                         DrawPatternLine(myBrush, pt, cnt, weight / 12700D);
+                        bmp.Dispose();
                     }
 				}
 			}
@@ -507,7 +508,7 @@ namespace JalvoRia.VBReport.Wpf
 								// run starts on the mitred corner made with the last segment. This
 								// avoids a notch where the path closes. It reads pt[cnt-2], so it
 								// needs cnt >= 2.
-								if(((style & 0x3f00) >> 8) != 0 || (disp2 > 1 && i == 0 && pt[0].X == pt[cnt - 1].X && pos == 0 && pt[0].Y == pt[cnt - 1].Y))
+								if((((style & 0x3f00) >> 8) != 0 || disp2 > 1) && i == 0 && pt[0].X == pt[cnt - 1].X && pos == 0 && pt[0].Y == pt[cnt - 1].Y)
 								{
 									resPoint2[0] = pt[cnt - 2];
 									resPoint2[1] = pt[i];

@@ -435,17 +435,9 @@ namespace JalvoRia.VBReport.Wpf
                 // offset is applied.
                 if (angle != 0)
                 {
-                    // A very large slope stands in for a vertical point with X equal to 0, giving
-                    // an angle near +90 degrees.
-                    sa = 10000000000;
-                    if (pt[i].X != 0)
-                        sa = (double)(pt[i].Y / pt[i].X);
-
-                    // Atan only returns angles between -90 and +90 degrees. A point with a
-                    // negative X therefore comes out reflected through the origin. Example: (-10,
-                    // 0) turned by 0 would become (10, 0), but a zero angle skips this branch
-                    // anyway.
-                    sa = Math.Atan(sa) + hAngle;
+                    // Atan2 keeps the quadrant, so points with a negative X or on the negative
+                    // Y axis turn about the origin like the others.
+                    sa = Math.Atan2(pt[i].Y, pt[i].X) + hAngle;
                     double r = Math.Sqrt(pt[i].X * pt[i].X + pt[i].Y * pt[i].Y);
                     pt[i].X = (int)(Math.Cos(sa) * r);
                     pt[i].Y = (int)(Math.Sin(sa) * r);

@@ -559,6 +559,7 @@ namespace JalvoRia.VBReport.Wpf {
                 image.Height * zoom * dpiY / 96.0 / 100.0),
                 ViewportUnits = BrushMappingMode.Absolute
             };
+            image.Dispose();
             return br;
         }
 
@@ -670,7 +671,7 @@ namespace JalvoRia.VBReport.Wpf {
                     // collapse into a solid line at low zoom.
                     wkpy += Math.Max(wline[wlinecnt] * dpiX * zm / 96.0 / 600.0, 2);
                     if (wkpy > xy) {
-                        wline[wlinecnt] = (wkpy - xy) * 600.0 / dpiX * zm / 96.0;
+                        wline[wlinecnt] = (wkpy - xy) * 600.0 / dpiX * 96.0 / zm;
                         wkpy = xy;
                         break;
                     }
@@ -894,6 +895,7 @@ namespace JalvoRia.VBReport.Wpf {
                         }
 
                     }
+                    key.Close();
                 }
             } catch {
                 //EUDCのフォントができなかった場合は、無視する

@@ -134,6 +134,7 @@ namespace JalvoRia.VBReport.Wpf
 					Viewport = new Rect(0, 0, bmp.Width * zoom * dpiX / 96.0 / 100, bmp.Height * zoom * dpiY / 96.0 / 100),
 					ViewportUnits = BrushMappingMode.Absolute
 				};
+				bmp.Dispose();
 			}
 			else
 			{

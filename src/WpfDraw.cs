@@ -259,12 +259,16 @@ namespace JalvoRia.VBReport.Wpf
 
                 switch (code)
                 {
-                    // Tags take no width and are skipped here. The drawing pass acts on them.
+                    // Tags take no width and are skipped here. The drawing pass acts on them, so
+                    // they rule out the single-call path, which would draw them as glyphs.
                     case (int)UVSCode.TAG_IGNORE:
+                        fast = false;
                         continue;
                     case (int)UVSCode.TAG_UNDERLINE:
+                        fast = false;
                         continue;
                     case (int)UVSCode.TAG_STRIKE:
+                        fast = false;
                         continue;
                     case (int)UVSCode.TAG_SBCS:
                         // A half-width tag rules out the single-call path, because the text must
@@ -348,6 +352,7 @@ namespace JalvoRia.VBReport.Wpf
                     case (int)UVSCode.TAG_ALPB:
                         // The code unit after a palette tag is a color index, not text, so it is
                         // stepped over.
+                        fast = false;
                         w_Char_C++;
                         continue;
                     case (int)UVSCode.TAG_HTS:
@@ -839,7 +844,7 @@ namespace JalvoRia.VBReport.Wpf
 
             if (w_Lines > 1)
             {
-                w_o += Tools.Round9((double)(6 * dpiY * zoom / 100), 300d) * (w_Lines - 1);
+                w_o += Tools.Round9((double)(5 * dpiY * zoom / 100), 300d) * (w_Lines - 1);
             }
 
             w_Zoom = 1000;
@@ -1570,7 +1575,10 @@ namespace JalvoRia.VBReport.Wpf
 
                                             P1[0].X = P1[0].X + iXofs[0] * 3 / 2;
                                             P1[1].X = P1[1].X + iXofs[0] * 3 / 2;
-                                            P1[0] = P1[1];
+                                            // With strike-through the segment is still needed
+                                            // below, which moves the start on instead.
+                                            if ((fontStyle & (int)0x04) == 0)
+                                                P1[0] = P1[1];
                                         }
 
                                         if ((fontStyle & (int)0x04) != 0)

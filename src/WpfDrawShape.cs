@@ -1160,13 +1160,17 @@ namespace JalvoRia.VBReport.Wpf
             // A negative fill style means no fill, so only the outline remains possible.
             if (shapeInfo.shapeFill.style < 0)
             {
-                mode = 0;
+                mode &= 0xFE;
             }
             else
             {
                 if ((mode & 1) != 0)
                 {
-                    Color shadowColor = shapeInfo.shapeFill.foreColor;
+                    // per is the face's brightness in percent: 100 keeps the fill colour, 120
+                    // lightens it and 80 darkens it, so the faces of a 3-D shape are shaded.
+                    Color fillColor = shapeInfo.shapeFill.foreColor;
+                    Color shadowColor = Color.FromArgb(fillColor.A, Math.Min(255, fillColor.R * per / 100),
+                        Math.Min(255, fillColor.G * per / 100), Math.Min(255, fillColor.B * per / 100));
                     int rc = 0;
                     int lc = cnt;
 

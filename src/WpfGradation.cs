@@ -76,7 +76,7 @@ namespace JalvoRia.VBReport.Wpf {
                             // Each stop is halved, and the two halves are drawn on either side of
                             // 50. Stops 0 and 100 give a band from 50 to 100 and a mirrored band
                             // from 0 to 50, with the first colour at the middle in both.
-                            case GradationType.FLAG_GRADATION_SURROUND: // 周囲
+                            case GradationType.FLAG_GRADATION_CENTER: // 中央
                                 for (i = 1; i < itemCount; i++) {
                                     // Halving is integer division, so a stop at 75 lands at 37 and
                                     // 50 + 37 = 87. Odd positions lose half a point.
@@ -93,7 +93,7 @@ namespace JalvoRia.VBReport.Wpf {
                             // Here the halves are anchored at the two edges. Stops 0 and 100 give
                             // a band from 100 down to 50 and a band from 0 up to 50, so the first
                             // colour sits at both edges and the last colour meets in the middle.
-                            case GradationType.FLAG_GRADATION_CENTER: // 中央
+                            case GradationType.FLAG_GRADATION_SURROUND: // 周囲
                                 for (i = 1; i < itemCount; i++) {
                                     wpfDraw.DrawGradation2(rcX, rcY, rcWidth, rcHeight, pt, 1/*横左右*/,
                                            100 - perArray[i] / 2, 100 - perArray[i - 1] / 2, colorArray[i], colorArray[i - 1]);
@@ -110,8 +110,7 @@ namespace JalvoRia.VBReport.Wpf {
                     break;
 
                 // Mode 2 is passed to DrawGradation2 for this shape. The position and colour
-                // arithmetic matches the horizontal case, but the bodies of the surround and
-                // center variants are swapped relative to it.
+                // arithmetic matches the horizontal case.
                 case GradationType.GRADATION_VERTICAL: // 上下
                     switch ((GradationType)(gradationType & 3145728)) {
                         case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
