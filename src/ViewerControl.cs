@@ -276,8 +276,8 @@ namespace JalvoRia.VBReport.Wpf
 
 			// 画面描画
 			this.hdc = new Hdc("");
-			displayDpiX = ViewerControl.GetDeviceCaps(this.hdc.HDC, 88);
-			displayDpiY = ViewerControl.GetDeviceCaps(this.hdc.HDC, 90);
+			displayDpiX = GetDeviceCaps(this.hdc.HDC, LOGPIXELSX);
+			displayDpiY = GetDeviceCaps(this.hdc.HDC, LOGPIXELSY);
 			this.hdc.Release();
 			this.hdc = null;
 			GC.Collect();
@@ -431,7 +431,7 @@ namespace JalvoRia.VBReport.Wpf
 
 						// 総ページ数ラベル
 						labelTotalPage.FontSize = 9;
-						labelTotalPage.Width = 65; ;
+						labelTotalPage.Width = 65;
 						marginTop = labelTotalPage.Margin.Top;
 						marginBottom = labelTotalPage.Margin.Bottom;
 						labelTotalPage.Margin = new Thickness(0, 2, 0, 2);
@@ -572,7 +572,7 @@ namespace JalvoRia.VBReport.Wpf
 
 						// 総ページ数ラベル
 						labelTotalPage.FontSize = 9;
-						labelTotalPage.Width = 65; ;
+						labelTotalPage.Width = 65;
 						marginTop = labelTotalPage.Margin.Top;
 						marginBottom = labelTotalPage.Margin.Bottom;
 						labelTotalPage.Margin = new Thickness(0, 5, 0, 5);
@@ -1385,12 +1385,12 @@ namespace JalvoRia.VBReport.Wpf
 		{
 			set
 			{
-				var zoom = value;
+				var zoomValue = value;
 				// Negative values -1, -2 and -3 are the fit modes (whole page, width, height) and
 				// pass through; other values are raised to the 20 percent minimum.
-				if (zoom < -3 || (zoom >= 0 && zoom < 20))
-					zoom = 20;
-				SetZoom(zoom);
+				if (zoomValue < -3 || (zoomValue >= 0 && zoomValue < 20))
+					zoomValue = 20;
+				SetZoom(zoomValue);
 				this.InvalidateVisual();
 				this.previewControl.InvalidateVisual();
 			}
@@ -1816,8 +1816,8 @@ namespace JalvoRia.VBReport.Wpf
 		{
 			this.isSaved = false;
 
-			// ReportMode 0 is treated as Ol here and saved directly by the document.
-			if (this.document.ReportMode == 0)
+			// An Ol document is saved directly by the document.
+			if (this.document.ReportMode == ReportMode.Ol)
 			{
 				//帳票連動〔OL〕
 				return SaveExecute(fileName);
@@ -1884,7 +1884,7 @@ namespace JalvoRia.VBReport.Wpf
 			DoEvents();
 			ErrorNo error = ErrorNo.Ok;
 
-			if (this.document.ReportMode == 0)
+			if (this.document.ReportMode == ReportMode.Ol)
             {
 				//帳票連動〔OL〕
 				this.document.Automation.Clear();
@@ -1950,9 +1950,7 @@ namespace JalvoRia.VBReport.Wpf
         /// </summary>
         public ErrorNo SavePdf(string fileName)
         {
-			ErrorNo error = ErrorNo.Ok;
-
-			error = this.DocumentStatus();
+			ErrorNo error = this.DocumentStatus();
 			if (error != ErrorNo.Ok)
 			{
 				this.SetError(error);
@@ -1984,9 +1982,7 @@ namespace JalvoRia.VBReport.Wpf
 		/// </summary>
 		public ErrorNo SavePdf(Stream fileStream)
 		{
-			ErrorNo error = ErrorNo.Ok;
-
-			error = this.DocumentStatus();
+			ErrorNo error = this.DocumentStatus();
 			if (error != ErrorNo.Ok)
 			{
 				this.SetError(error);
@@ -2388,15 +2384,15 @@ namespace JalvoRia.VBReport.Wpf
 
 							{
 								printQueue.CurrentJobSettings.Description = documentName;
-								VisualsToXpsDocument doc2 =
+								VisualsToXpsDocument collator =
 									(VisualsToXpsDocument)PrintQueue.CreateXpsDocumentWriter(printQueue).
 									CreateVisualsCollator(printTicket, printTicket);
-								doc2.BeginBatchWrite();
+								collator.BeginBatchWrite();
 								try
 								{
 									foreach (DrawingVisual drawingVisual in printDataList)
 									{
-										doc2.Write(drawingVisual, printTicket);
+										collator.Write(drawingVisual, printTicket);
 										DoEvents();
 										System.Threading.Thread.Sleep(1);
 									}
@@ -2410,7 +2406,7 @@ namespace JalvoRia.VBReport.Wpf
 								}
 								finally
 								{
-									doc2.EndBatchWrite();
+									collator.EndBatchWrite();
 								}
 								printDataList.Clear();
 								printDataCount = 0;
@@ -2700,7 +2696,7 @@ namespace JalvoRia.VBReport.Wpf
 						this.viewData.paperName = this.viewData.paperInfo.PaperName;
 						this.viewData.paperWidthOrg = this.viewData.paperInfo.Width;
 						this.viewData.paperHeightOrg = this.viewData.paperInfo.Height;
-						this.viewData.userPaper = this.viewData.paperKind > Tools.MaxPaper ? true : false;
+						this.viewData.userPaper = this.viewData.paperKind > Tools.MaxPaper;
 					}
 					// orientation 0 is landscape and 2 portrait, matching the mapping used when
 					// filling print tickets.
@@ -2959,8 +2955,8 @@ namespace JalvoRia.VBReport.Wpf
 			invalidArea = new System.Drawing.Rectangle(
 				GetDeviceCaps(this.hdc.HDC, PHYSICALOFFSETX) * dpiX / resolX,
 				GetDeviceCaps(this.hdc.HDC, PHYSICALOFFSETY) * dpiY / resolY,
-				(GetDeviceCaps(this.hdc.HDC, PHYSICALWIDTH) - GetDeviceCaps(this.hdc.HDC, 8) - GetDeviceCaps(this.hdc.HDC, PHYSICALOFFSETX)) * dpiX / resolX,
-				(GetDeviceCaps(this.hdc.HDC, PHYSICALHEIGHT) - GetDeviceCaps(this.hdc.HDC, 10) - GetDeviceCaps(this.hdc.HDC, PHYSICALOFFSETY)) * dpiY / resolY);
+				(GetDeviceCaps(this.hdc.HDC, PHYSICALWIDTH) - GetDeviceCaps(this.hdc.HDC, HORZRES) - GetDeviceCaps(this.hdc.HDC, PHYSICALOFFSETX)) * dpiX / resolX,
+				(GetDeviceCaps(this.hdc.HDC, PHYSICALHEIGHT) - GetDeviceCaps(this.hdc.HDC, VERTRES) - GetDeviceCaps(this.hdc.HDC, PHYSICALOFFSETY)) * dpiY / resolY);
 
 			// Preview-only callers also force square DPI here.
 			if (!isPrinter)
@@ -2968,8 +2964,7 @@ namespace JalvoRia.VBReport.Wpf
 
 			this.view.InvalidArea = this.wpfView.InvalidArea = this.previewControl.InvalidArea = invalidArea;
 
-			ViewGraphics graphics2 = new ViewGraphics(this.graphics, GraphicsMode.Preview);
-			view.ViewGraphics = graphics2;
+			view.ViewGraphics = new ViewGraphics(this.graphics, GraphicsMode.Preview);
 			view.SetDpi(dpiX, dpiY);
 
 			wpfView.Graphics = graphics;
@@ -3122,7 +3117,7 @@ namespace JalvoRia.VBReport.Wpf
 						this.InvalidateVisual();
 						this.previewControl.InvalidateVisual();
 						rePaint = false;
-						if ((object)this.document != null && this.document.ViewMode == ViewMode.DataMacro)
+						if (this.document != null && this.document.ViewMode == ViewMode.DataMacro)
 						{
 							this.SetFilter();
 						}
@@ -3173,17 +3168,16 @@ namespace JalvoRia.VBReport.Wpf
 				if (ExcelAutomation.IsInstalled == true && saveKind != SaveKind.PdfOnly &&
 					(extension.Equals(".pdf") == false || saveKind == SaveKind.ExcelOnly))
 				{
-					ErrorNo error = ErrorNo.Ok;
 					if (document.ReportMode == ReportMode.Ol)
-						error = SaveAs(saveFileDialog.FileName);
+						SaveAs(saveFileDialog.FileName);
 					else if (document.ExcelFileType == ExcelFileType.xls)
-						error = SaveAs(saveFileDialog.FileName, ExcelVersion.Excel2003);
+						SaveAs(saveFileDialog.FileName, ExcelVersion.Excel2003);
 					else if (ReportAutomation.GetExcelAppVersion() < 12)
 					{
 						return;
 					}
 					else
-						error = SaveAs(saveFileDialog.FileName, ExcelVersion.Excel2007);
+						SaveAs(saveFileDialog.FileName, ExcelVersion.Excel2007);
 					return;
 				}
 				else
@@ -3499,7 +3493,7 @@ namespace JalvoRia.VBReport.Wpf
 					this.previewControl.InvalidateVisual();
 				}
 			}
-			else if (((int)e.Key >= 34 && (int)e.Key <= 43) || ((int)e.Key >= 74 && (int)e.Key <= 83) ||
+			else if ((e.Key >= System.Windows.Input.Key.D0 && e.Key <= System.Windows.Input.Key.D9) || (e.Key >= System.Windows.Input.Key.NumPad0 && e.Key <= System.Windows.Input.Key.NumPad9) ||
 					 e.Key == System.Windows.Input.Key.Back || e.Key == System.Windows.Input.Key.Divide || e.Key == System.Windows.Input.Key.Oem2)
 			{
 				// どちらも処理しない
@@ -3947,8 +3941,7 @@ namespace JalvoRia.VBReport.Wpf
 			}
 			else
 			{
-				string zoomValue = string.Format("{0} %", pageZoom);
-				toolStripZoomComboBox.Text = zoomValue;
+				toolStripZoomComboBox.Text = string.Format("{0} %", pageZoom);
 			}
 		}
 
@@ -4384,7 +4377,7 @@ namespace JalvoRia.VBReport.Wpf
 		/// <summary>
 		/// プリンター用紙情報を取得
 		/// </summary>
-		unsafe private void GetPaperInfo()
+		private void GetPaperInfo()
 		{
 			// 用紙名一覧を取得
 			int size = DeviceCapabilities(printerName, "", DC_PAPERNAMES, IntPtr.Zero, IntPtr.Zero);
@@ -4396,11 +4389,11 @@ namespace JalvoRia.VBReport.Wpf
 			var paperNameHandle = Marshal.AllocHGlobal(size * 64);
 			DeviceCapabilities(printerName, "", DC_PAPERNAMES, paperNameHandle, IntPtr.Zero);
 
-			long paperNameHandleLong = paperNameHandle.ToInt64();
+			long address = paperNameHandle.ToInt64();
 			for (int count1 = 0; count1 < size; count1++)
 			{
 				paperInfos[count1] = new PaperInfo();
-				paperInfos[count1].PaperName = Marshal.PtrToStringAnsi(new IntPtr(paperNameHandleLong + count1 * 64));
+				paperInfos[count1].PaperName = Marshal.PtrToStringAnsi(new IntPtr(address + count1 * 64));
 			}
 
 			Marshal.FreeHGlobal(paperNameHandle);
@@ -4409,21 +4402,21 @@ namespace JalvoRia.VBReport.Wpf
 			var paperKindsHandle = Marshal.AllocHGlobal(size * 2);
 			DeviceCapabilities(printerName, "", DC_PAPERS, paperKindsHandle, IntPtr.Zero);
 
-			paperNameHandleLong = paperKindsHandle.ToInt64();
+			address = paperKindsHandle.ToInt64();
 			for (int count1 = 0; count1 < size; count1++)
 			{
-				paperInfos[count1].Kind = Marshal.ReadInt16(new IntPtr(paperNameHandleLong + (count1 * 2)));
+				paperInfos[count1].Kind = Marshal.ReadInt16(new IntPtr(address + (count1 * 2)));
 			}
 			Marshal.FreeHGlobal(paperKindsHandle);
 
 			// 用紙のサイズを取得
 			var paperSizesHandle = Marshal.AllocHGlobal(size * 8);
 			DeviceCapabilities(printerName, "", DC_PAPERSIZE, paperSizesHandle, IntPtr.Zero);
-			paperNameHandleLong = paperSizesHandle.ToInt64();
+			address = paperSizesHandle.ToInt64();
 			for (int count1 = 0; count1 < size; count1++)
 			{
-				paperInfos[count1].Width = Marshal.ReadInt32(new IntPtr(paperNameHandleLong + (count1 * 8)));
-				paperInfos[count1].Height = Marshal.ReadInt32(new IntPtr(paperNameHandleLong + (count1 * 8) + 4));
+				paperInfos[count1].Width = Marshal.ReadInt32(new IntPtr(address + (count1 * 8)));
+				paperInfos[count1].Height = Marshal.ReadInt32(new IntPtr(address + (count1 * 8) + 4));
 			}
 
 			Marshal.FreeHGlobal(paperSizesHandle);
@@ -5172,15 +5165,15 @@ namespace JalvoRia.VBReport.Wpf
 
 				if (isSizeError == true)
 				{
-					bool isWorkError = false;
-					bool isWorkError2 = false;
+					bool isNameMatch = false;
+					bool isSizeMatch = false;
 					bool isFound = false;
 					if (dataIndex != -1)
 					{
-						isWorkError = paperInfos[dataIndex].PaperName == vd.paperName;
-						isWorkError2 = paperInfos[dataIndex].Height == vd.paperHeightOrg &&
+						isNameMatch = paperInfos[dataIndex].PaperName == vd.paperName;
+						isSizeMatch = paperInfos[dataIndex].Height == vd.paperHeightOrg &&
 									   paperInfos[dataIndex].Width == vd.paperWidthOrg;
-						isFound = isWorkError && isWorkError2;
+						isFound = isNameMatch && isSizeMatch;
 					}
 
 					// 用紙名とサイズ
@@ -5200,7 +5193,7 @@ namespace JalvoRia.VBReport.Wpf
 						}
 					}
 
-					if (!isFound && !isWorkError)
+					if (!isFound && !isNameMatch)
 					{
 						if (isNameError == true)
 						{
@@ -5216,7 +5209,7 @@ namespace JalvoRia.VBReport.Wpf
 								}
 							}
 						}
-						if (!isFound && !isWorkError2)
+						if (!isFound && !isSizeMatch)
 						{
 							// サイズのみ
 							for (count = 0; count < paperInfoLength; count++)
