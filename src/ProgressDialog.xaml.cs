@@ -13,7 +13,7 @@ namespace JalvoRia.VBReport.Wpf
 	{
 		private bool isCancel = false;
 		private string title;
-		private string cancelMassage;
+		private string cancelMessage;
 
 		/// <summary>
 		/// コンストラクタ
@@ -22,7 +22,7 @@ namespace JalvoRia.VBReport.Wpf
 		{
 			this.InitializeComponent();
 			title = Properties.Resources.MessageTitle;
-			cancelMassage = Properties.Resources.CancelMessage;
+			cancelMessage = Properties.Resources.CancelMessage;
 		}
 
 		/// <summary>
@@ -70,16 +70,16 @@ namespace JalvoRia.VBReport.Wpf
 		/// <summary>
 		/// 処理説明表示
 		/// </summary>
-		/// <param name="progrssMassage">表示文字列</param>
-		internal void ShowDescription(string[] progrssMassage)
+		/// <param name="progressMessage">表示文字列</param>
+		internal void ShowDescription(string[] progressMessage)
 		{
-			if (progrssMassage == null) return;
-			int max = progrssMassage.Length;
+			if (progressMessage == null) return;
+			int max = progressMessage.Length;
 			int now = 0;
 			int fontHeight = 15;
 			for (int i = 0; i < max; i++)
 			{
-				if (string.IsNullOrEmpty(progrssMassage[i]) == false)
+				if (string.IsNullOrEmpty(progressMessage[i]) == false)
 				{
 					Label label = new Label();
 					// Each non-empty line is stacked 16 px below the previous one (15 height + 1
@@ -94,7 +94,7 @@ namespace JalvoRia.VBReport.Wpf
 					tb.HorizontalAlignment = HorizontalAlignment.Center;
 					tb.VerticalAlignment = VerticalAlignment.Center;
 					tb.Width = 247;
-					tb.Text = progrssMassage[i];
+					tb.Text = progressMessage[i];
 					((IAddChild)label).AddChild(tb);
 					((IAddChild)LayoutRoot).AddChild(label);
 				}
@@ -112,7 +112,7 @@ namespace JalvoRia.VBReport.Wpf
 		private void buttonCancel_Click(object sender, RoutedEventArgs e)
 		{
 			if (!buttonCancel.IsEnabled) return;
-			if (System.Windows.MessageBox.Show(this, cancelMassage, title, MessageBoxButton.YesNo)
+			if (System.Windows.MessageBox.Show(this, cancelMessage, title, MessageBoxButton.YesNo)
 				== MessageBoxResult.Yes)
 			{
 				isCancel = true;
@@ -132,7 +132,7 @@ namespace JalvoRia.VBReport.Wpf
 				}
 				else
 				{
-					if (System.Windows.MessageBox.Show(this, cancelMassage, title, MessageBoxButton.YesNo)
+					if (System.Windows.MessageBox.Show(this, cancelMessage, title, MessageBoxButton.YesNo)
 						== MessageBoxResult.Yes)
 					{
                         isCancel = true;

@@ -17,7 +17,7 @@ namespace JalvoRia.VBReport.Wpf
 
 		private readonly WpfDrawShape wpfDrawShape;
 		private readonly System.Drawing.StringFormat stringFormat;
-		private readonly System.Drawing.CharacterRange[] charactorRanges = { new System.Drawing.CharacterRange(0, 0) };
+		private readonly System.Drawing.CharacterRange[] characterRanges = { new System.Drawing.CharacterRange(0, 0) };
 		private readonly System.Drawing.RectangleF rcLayout = new System.Drawing.RectangleF(0, 0, 100000, 100000);
 		private Dictionary<string, string> eudcDic;
 

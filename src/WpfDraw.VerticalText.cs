@@ -1024,9 +1024,9 @@ MeasureCharacterRanges(string value, System.Drawing.Font font)
 
             string value2 = sb.ToString();
             // One range spans the whole string, so reg[0] bounds all of it.
-            charactorRanges[0].Length = value2.Length;
+            characterRanges[0].Length = value2.Length;
 
-            stringFormat.SetMeasurableCharacterRanges(charactorRanges);
+            stringFormat.SetMeasurableCharacterRanges(characterRanges);
 
             System.Drawing.Region[] reg = graphics.MeasureCharacterRanges(value2, font, rcLayout, stringFormat);
 
