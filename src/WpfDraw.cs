@@ -74,7 +74,7 @@ namespace JalvoRia.VBReport.Wpf
             // The font charset follows the class of the first character. A backslash counts with
             // the wide characters, so it gets the 0x80 charset rather than 0.
             bool isDBCSfont = !(ch < 256 && ch != '\\');
-            bool s1 = false;
+            bool isFontChange = false;
 
             // Values 1 to 90 turn into a negative angle and 91 to 180 into a positive one. For
             // example, 45 gives -45 and 135 gives 45.
@@ -87,15 +87,15 @@ namespace JalvoRia.VBReport.Wpf
                 angle = alcO97 - 90;
             }
 
-            var fontWeight = System.Drawing.FontStyle.Regular;
-            if ((fontStyle & 1) != 0) { fontWeight |= System.Drawing.FontStyle.Bold; }
-            if ((fontStyle & 2) != 0) { fontWeight |= System.Drawing.FontStyle.Italic; }
-            if ((fontStyle & 4) != 0) { fontWeight |= System.Drawing.FontStyle.Strikeout; }
+            var drawingFontStyle = System.Drawing.FontStyle.Regular;
+            if ((fontStyle & (int)Define.FontStyle.Bold) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Bold; }
+            if ((fontStyle & (int)Define.FontStyle.Italic) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Italic; }
+            if ((fontStyle & (int)Define.FontStyle.StrikeOut) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Strikeout; }
             // Pixel size is dpi × zoom / 100 × points / 72. For example, 96 dpi at 100 with 12 pt
             // gives 16 px. Sizes that truncate to 0 are clamped to 1 so the Font constructor gets
             // a positive size.
             var scaledFontSize = (int)(dpiX * pageZoom / 100 * fontPoint / 72d);
-            Font font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, fontWeight, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
+            Font font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, drawingFontStyle, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
 
             // A digit width is taken as one tenth of the width of "0123456789". Digits later reuse
             // this cached value instead of being measured one by one.
@@ -134,7 +134,7 @@ namespace JalvoRia.VBReport.Wpf
 
             // lZoom folds the view zoom and the page zoom into one percentage, which scales the
             // layout width and the indent.
-            int lZoom = Tools.Round9((double)(zoom * 100), (double)Tools.Round9(dblpageZoom * 100d, 96d));
+            int lZoom = Tools.Round9(zoom * 100, Tools.Round9(dblpageZoom * 100d, 96d));
 
             if (sIdnt != 0)
             {
@@ -194,19 +194,19 @@ namespace JalvoRia.VBReport.Wpf
             sizePoint = fontPoint;
             // Style bits 0x08 and 0x10 draw the text at two thirds of the point size. For example,
             // 12 pt becomes 8 pt. Line heights are later scaled back up by 3/2 to make room.
-            if ((fontStyle & (int)0x08) != 0 || (fontStyle & (int)0x10) != 0)
+            if ((fontStyle & (int)Define.FontStyle.Superscript) != 0 || (fontStyle & (int)Define.FontStyle.Subscript) != 0)
             {
                 sizePoint = sizePoint * 2 / 3;
             }
 
-            fontWeight = System.Drawing.FontStyle.Regular;
-            if ((fontStyle & 1) != 0) { fontWeight |= System.Drawing.FontStyle.Bold; }
-            if ((fontStyle & 2) != 0) { fontWeight |= System.Drawing.FontStyle.Italic; }
-            if ((fontStyle & 4) != 0) { fontWeight |= System.Drawing.FontStyle.Strikeout; }
+            drawingFontStyle = System.Drawing.FontStyle.Regular;
+            if ((fontStyle & (int)Define.FontStyle.Bold) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Bold; }
+            if ((fontStyle & (int)Define.FontStyle.Italic) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Italic; }
+            if ((fontStyle & (int)Define.FontStyle.StrikeOut) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Strikeout; }
 
             font.Dispose();
             scaledFontSize = (int)(dpiX * zoom / 100 * sizePoint / 72d);
-            font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, fontWeight, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
+            font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, drawingFontStyle, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
 
             // This measures each segment with its own font. iTsum and iXofs are filled by segment
             // index here, and the wrap pass below overwrites them by line index.
@@ -216,18 +216,18 @@ namespace JalvoRia.VBReport.Wpf
                 double textPoint = textInfo[j].fontPoint != 0 ? textInfo[j].fontPoint : this.fontPoint;
                 int textStyle = textInfo[j].fontStyle != 0 ? textInfo[j].fontStyle : this.fontStyle;
 
-                var textWeight = System.Drawing.FontStyle.Regular;
-                if ((textStyle & 1) != 0) { textWeight |= System.Drawing.FontStyle.Bold; }
-                if ((textStyle & 2) != 0) { textWeight |= System.Drawing.FontStyle.Italic; }
-                if ((textStyle & 4) != 0) { textWeight |= System.Drawing.FontStyle.Strikeout; }
+                var textFontStyle = System.Drawing.FontStyle.Regular;
+                if ((textStyle & (int)Define.FontStyle.Bold) != 0) { textFontStyle |= System.Drawing.FontStyle.Bold; }
+                if ((textStyle & (int)Define.FontStyle.Italic) != 0) { textFontStyle |= System.Drawing.FontStyle.Italic; }
+                if ((textStyle & (int)Define.FontStyle.StrikeOut) != 0) { textFontStyle |= System.Drawing.FontStyle.Strikeout; }
 
-                if ((textStyle & (int)0x08) != 0 || (textStyle & (int)0x10) != 0)
+                if ((textStyle & (int)Define.FontStyle.Superscript) != 0 || (textStyle & (int)Define.FontStyle.Subscript) != 0)
                 {
                     textPoint = textPoint * 2 / 3;
                 }
 
                 int textSize = (int)(dpiX * zoom / 100 * textPoint / 72d);
-                Font swapfont = new Font(textFontName, textSize > 0 ? textSize : 1, textWeight, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
+                Font swapfont = new Font(textFontName, textSize > 0 ? textSize : 1, textFontStyle, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
 
                 sizeD = MeasureCharacterRanges(textInfo[j].text, swapfont);
                 // Each measuring font is disposed at once, so only the working font stays alive
@@ -242,7 +242,7 @@ namespace JalvoRia.VBReport.Wpf
 
             // First pass: walk the joined string, measure each character, decide where lines
             // break, and fill the per-line tables.
-            s1 = true;
+            isFontChange = true;
             w_j = 0;
             w_i = 0;
             for (w_Char_C = 0; w_Char_C < str.Length; w_Char_C++)
@@ -361,7 +361,7 @@ namespace JalvoRia.VBReport.Wpf
                         // not from the defaults.
                         if (textInfo.Length > w_j + 1)
                         {
-                            s1 = true;
+                            isFontChange = true;
                             w_j++;
                             if (w_j > 0)
                             {
@@ -381,19 +381,19 @@ namespace JalvoRia.VBReport.Wpf
                             if (textInfo[w_j].fontULine != 0) { fontULine = textInfo[w_j].fontULine; }
 
                             sizePoint = fontPoint;
-                            if ((fontStyle & (int)0x08) != 0 || (fontStyle & (int)0x10) != 0)
+                            if ((fontStyle & (int)Define.FontStyle.Superscript) != 0 || (fontStyle & (int)Define.FontStyle.Subscript) != 0)
                             {
                                 sizePoint = sizePoint * 2 / 3;
                             }
 
-                            fontWeight = System.Drawing.FontStyle.Regular;
-                            if ((fontStyle & 1) != 0) { fontWeight |= System.Drawing.FontStyle.Bold; }
-                            if ((fontStyle & 2) != 0) { fontWeight |= System.Drawing.FontStyle.Italic; }
-                            if ((fontStyle & 4) != 0) { fontWeight |= System.Drawing.FontStyle.Strikeout; }
+                            drawingFontStyle = System.Drawing.FontStyle.Regular;
+                            if ((fontStyle & (int)Define.FontStyle.Bold) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Bold; }
+                            if ((fontStyle & (int)Define.FontStyle.Italic) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Italic; }
+                            if ((fontStyle & (int)Define.FontStyle.StrikeOut) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Strikeout; }
 
                             font.Dispose();
                             scaledFontSize = (int)(dpiX * zoom / 100 * sizePoint / 72d);
-                            font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, fontWeight, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
+                            font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, drawingFontStyle, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
 
                             sizeD = MeasureCharacterRanges(textInfo[w_j].text, font);
                             // The new segment's width is added to the current slot, so the slot
@@ -405,12 +405,12 @@ namespace JalvoRia.VBReport.Wpf
                 }
 
                 // Switching between wide characters (including backslash) and narrow ones changes
-                // the charset, so the font must be rebuilt. s1 marks that a rebuild is needed.
+                // the charset, so the font must be rebuilt, which isFontChange marks.
                 if (ch >= 0x100 || ch == '\\')
                 {
                     if (!isDBCSfont)
                     {
-                        s1 = true;
+                        isFontChange = true;
                     }
                     isDBCSfont = true;
                 }
@@ -418,31 +418,31 @@ namespace JalvoRia.VBReport.Wpf
                 {
                     if (isDBCSfont)
                     {
-                        s1 = true;
+                        isFontChange = true;
                     }
                     isDBCSfont = false;
                 }
 
                 // The font and the cached digit width are rebuilt only when the character class or
                 // the segment changes, not for every character.
-                if (s1)
+                if (isFontChange)
                 {
-                    s1 = false;
+                    isFontChange = false;
 
                     sizePoint = fontPoint;
-                    if ((fontStyle & (int)0x08) != 0 || (fontStyle & (int)0x10) != 0)
+                    if ((fontStyle & (int)Define.FontStyle.Superscript) != 0 || (fontStyle & (int)Define.FontStyle.Subscript) != 0)
                     {
                         sizePoint = sizePoint * 2 / 3;
                     }
 
-                    fontWeight = System.Drawing.FontStyle.Regular;
-                    if ((fontStyle & 1) != 0) { fontWeight |= System.Drawing.FontStyle.Bold; }
-                    if ((fontStyle & 2) != 0) { fontWeight |= System.Drawing.FontStyle.Italic; }
-                    if ((fontStyle & 4) != 0) { fontWeight |= System.Drawing.FontStyle.Strikeout; }
+                    drawingFontStyle = System.Drawing.FontStyle.Regular;
+                    if ((fontStyle & (int)Define.FontStyle.Bold) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Bold; }
+                    if ((fontStyle & (int)Define.FontStyle.Italic) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Italic; }
+                    if ((fontStyle & (int)Define.FontStyle.StrikeOut) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Strikeout; }
 
                     font.Dispose();
                     scaledFontSize = (int)(dpiX * zoom / 100 * sizePoint / 72d);
-                    font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, fontWeight, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
+                    font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, drawingFontStyle, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
 
                     sizeD = MeasureCharacterRanges("0123456789", font);
                     sc_W = (int)sizeD.Width / 10;
@@ -640,7 +640,7 @@ namespace JalvoRia.VBReport.Wpf
 
                     // Line height is the tallest glyph, with reduced-size glyphs scaled back by
                     // 3/2 to their full line height.
-                    if ((fontStyle & (int)0x08) != 0 || (fontStyle & (int)0x10) != 0)
+                    if ((fontStyle & (int)Define.FontStyle.Superscript) != 0 || (fontStyle & (int)Define.FontStyle.Subscript) != 0)
                     {
                         w_n_H = w_n_H * 3 / 2;
                     }
@@ -714,7 +714,7 @@ namespace JalvoRia.VBReport.Wpf
             }
 
             isDBCSfont = true;
-            s1 = true;
+            isFontChange = true;
 
             fontName = this.fontName;
             fontPoint = this.fontPoint;
@@ -740,7 +740,7 @@ namespace JalvoRia.VBReport.Wpf
                     pShwD[w_Char_C] = 0;
                     bClF[w_Char_C] = 0;
                     w_Prev = 0;
-                    s1 = true;
+                    isFontChange = true;
                     w_p = 0;
                     for (w_Line_C = 0; w_Line_C < iCsum[w_Char_C]; w_Line_C++)
                     {
@@ -760,11 +760,11 @@ namespace JalvoRia.VBReport.Wpf
                                 continue;
                         }
 
-                        if ((fontStyle & (int)0x08) != 0)
+                        if ((fontStyle & (int)Define.FontStyle.Superscript) != 0)
                         {
                             f1 = true;
                         }
-                        if ((fontStyle & (int)0x10) != 0)
+                        if ((fontStyle & (int)Define.FontStyle.Subscript) != 0)
                         {
                             f2 = true;
                         }
@@ -780,7 +780,7 @@ namespace JalvoRia.VBReport.Wpf
 
                         int c_H1 = stCW[w_Char_C][w_p].Height;
 
-                        if ((fontStyle & (int)0x08) != 0 || (fontStyle & (int)0x10) != 0)
+                        if ((fontStyle & (int)Define.FontStyle.Superscript) != 0 || (fontStyle & (int)Define.FontStyle.Subscript) != 0)
                         {
                             c_H1 = c_H1 * 3 / 2;
                         }
@@ -806,7 +806,7 @@ namespace JalvoRia.VBReport.Wpf
                                 bClF[w_Char_C] = bClF[w_Char_C] + 1;
                             }
 
-                            if (w_Prev == 1 && w_n_W == 1 && (ch & (int)0x80) != 0)
+                            if (w_Prev == 1 && w_n_W == 1 && (ch & 0x80) != 0)
                             {
                                 bClF[w_Char_C] = bClF[w_Char_C] + 1;
                             }
@@ -822,13 +822,13 @@ namespace JalvoRia.VBReport.Wpf
 
                     if (f1)
                     {
-                        bAlpF[w_Char_C] = bAlpF[w_Char_C] | (int)0x08;
+                        bAlpF[w_Char_C] = bAlpF[w_Char_C] | (int)Define.FontStyle.Superscript;
                         pShwD[w_Char_C] = pShwD[w_Char_C] + w_Ext;
                     }
 
                     if (f2)
                     {
-                        bAlpF[w_Char_C] = bAlpF[w_Char_C] | (int)0x10;
+                        bAlpF[w_Char_C] = bAlpF[w_Char_C] | (int)Define.FontStyle.Subscript;
                         pShwD[w_Char_C] = pShwD[w_Char_C] + w_Ext;
                     }
                 }
@@ -844,7 +844,7 @@ namespace JalvoRia.VBReport.Wpf
 
             if (w_Lines > 1)
             {
-                w_o += Tools.Round9((double)(5 * dpiY * zoom / 100), 300d) * (w_Lines - 1);
+                w_o += Tools.Round9(5 * dpiY * zoom / 100, 300d) * (w_Lines - 1);
             }
 
             w_Zoom = 1000;
@@ -866,7 +866,7 @@ namespace JalvoRia.VBReport.Wpf
                 }
                 if (w_W < wk0)
                 {
-                    s1 = true;
+                    isFontChange = true;
                     w_Zoom = w_W * 1000 / wk0;
                 }
             }
@@ -931,7 +931,7 @@ namespace JalvoRia.VBReport.Wpf
             }
             else
             {
-                ClF = document.GetPalette((int)(short)textInfo[w_j].fontColor);
+                ClF = document.GetPalette((short)textInfo[w_j].fontColor);
             }
 
             // draw
@@ -971,12 +971,12 @@ namespace JalvoRia.VBReport.Wpf
             for (w_Char_C = 0; w_Char_C < w_Lines; w_Char_C++)
             {
                 wstr = str.Substring(uHsum[w_Char_C], iCsum[w_Char_C]);
-                s1 = true;
+                isFontChange = true;
                 if (w_Char_C > 0)
                 {
                     // Each later line moves down by the previous line's scaled height plus the
                     // inter-line gap.
-                    w_m = w_m + pShwD[w_Char_C - 1] * w_Zoom / 1000 + Tools.Round9((double)(5 * dpiY * zoom / 100), 300d);
+                    w_m = w_m + pShwD[w_Char_C - 1] * w_Zoom / 1000 + Tools.Round9(5 * dpiY * zoom / 100, 300d);
                 }
 
                 if (wstr.Length != 0)
@@ -1171,14 +1171,14 @@ namespace JalvoRia.VBReport.Wpf
                     }
 
                     bool hg = false;
-                    int w_1 = 0;
+                    int w_Drop = 0;
 
                     System.Windows.Point[] P1 = new System.Windows.Point[2];
                     // MaxValue marks that no underline segment has been started yet for this line.
                     P1[0].X = P1[0].Y = P1[1].X = P1[1].Y = Int32.MaxValue;
 
                     int w_LW = pShwD[w_Char_C] * 110;
-                    var b1 = true;
+                    var isDrawing = true;
                     double w_n1 = 0;
                     w_p = 0;
                     // Drawing pass: one character at a time, with tags changing font, color or
@@ -1206,7 +1206,7 @@ namespace JalvoRia.VBReport.Wpf
                                     {
                                         try
                                         {
-                                            ClF = document.GetPalette((int)(short)wstr[w_Line_C + 1]);
+                                            ClF = document.GetPalette((short)wstr[w_Line_C + 1]);
                                         }
                                         catch
                                         {
@@ -1221,7 +1221,7 @@ namespace JalvoRia.VBReport.Wpf
                                     // An empty text color falls back to the palette entry.
                                     if (textInfo.Length > w_j + 1)
                                     {
-                                        s1 = true;
+                                        isFontChange = true;
                                         w_j++;
                                         if (!string.IsNullOrEmpty(textInfo[w_j].fontName))
                                         {
@@ -1237,7 +1237,7 @@ namespace JalvoRia.VBReport.Wpf
                                         }
                                         else
                                         {
-                                            ClF = document.GetPalette((int)(short)textInfo[w_j].fontColor);
+                                            ClF = document.GetPalette((short)textInfo[w_j].fontColor);
                                         }
                                     }
                                     break;
@@ -1256,7 +1256,7 @@ namespace JalvoRia.VBReport.Wpf
                                     {
                                         if (!isDBCSfont)
                                         {
-                                            s1 = true;
+                                            isFontChange = true;
                                         }
                                         isDBCSfont = true;
                                     }
@@ -1264,32 +1264,32 @@ namespace JalvoRia.VBReport.Wpf
                                     {
                                         if (isDBCSfont)
                                         {
-                                            s1 = true;
+                                            isFontChange = true;
                                         }
                                         isDBCSfont = false;
                                     }
 
-                                    if (s1)
+                                    if (isFontChange)
                                     {
-                                        s1 = false;
+                                        isFontChange = false;
 
                                         sizePoint = fontPoint;
-                                        if ((fontStyle & (int)0x08) != 0 || (fontStyle & (int)0x10) != 0)
+                                        if ((fontStyle & (int)Define.FontStyle.Superscript) != 0 || (fontStyle & (int)Define.FontStyle.Subscript) != 0)
                                         {
                                             sizePoint = sizePoint * 2 / 3;
                                         }
 
-                                        fontWeight = System.Drawing.FontStyle.Regular;
-                                        if ((fontStyle & 1) != 0) { fontWeight |= System.Drawing.FontStyle.Bold; }
-                                        if ((fontStyle & 2) != 0) { fontWeight |= System.Drawing.FontStyle.Italic; }
-                                        if ((fontStyle & 4) != 0) { fontWeight |= System.Drawing.FontStyle.Strikeout; }
+                                        drawingFontStyle = System.Drawing.FontStyle.Regular;
+                                        if ((fontStyle & (int)Define.FontStyle.Bold) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Bold; }
+                                        if ((fontStyle & (int)Define.FontStyle.Italic) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Italic; }
+                                        if ((fontStyle & (int)Define.FontStyle.StrikeOut) != 0) { drawingFontStyle |= System.Drawing.FontStyle.Strikeout; }
 
                                         font.Dispose();
                                         // The drawing font uses the vertical dpi and the shrink
                                         // factor, so glyphs match the scaled cells measured in the
                                         // first pass.
                                         scaledFontSize = (int)(dpiY * zoom / 100 * sizePoint / 72d * w_Zoom / 1000d);
-                                        font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, fontWeight, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
+                                        font = new Font(fontName, scaledFontSize > 0 ? scaledFontSize : 1, drawingFontStyle, GraphicsUnit.Pixel, isDBCSfont ? (byte)0x80 : (byte)0);
                                     }
 
                                     w_n_W = 1;
@@ -1304,19 +1304,19 @@ namespace JalvoRia.VBReport.Wpf
 
                                     w_p++;
 
-                                    // w_1 drops shorter glyphs to the bottom of the line. With
+                                    // w_Drop drops shorter glyphs to the bottom of the line. With
                                     // style bit 0x08 the glyph stays at the top, and without 0x10
                                     // on a line that has it, the extra 20% is taken off again.
-                                    if ((fontStyle & (int)0x08) != 0)
+                                    if ((fontStyle & (int)Define.FontStyle.Superscript) != 0)
                                     {
-                                        w_1 = 0;
+                                        w_Drop = 0;
                                     }
                                     else
                                     {
-                                        w_1 = pShwD[w_Char_C] * w_Zoom / 1000 - sizeN.Height;
-                                        if ((fontStyle & (int)0x10) == 0 && (bAlpF[w_Char_C] & (int)0x10) != 0)
+                                        w_Drop = pShwD[w_Char_C] * w_Zoom / 1000 - sizeN.Height;
+                                        if ((fontStyle & (int)Define.FontStyle.Subscript) == 0 && (bAlpF[w_Char_C] & (int)Define.FontStyle.Subscript) != 0)
                                         {
-                                            w_1 = w_1 - pShwD[w_Char_C] * 2 / 10;
+                                            w_Drop = w_Drop - pShwD[w_Char_C] * 2 / 10;
                                         }
                                     }
 
@@ -1396,7 +1396,7 @@ namespace JalvoRia.VBReport.Wpf
                                             c1[0].X = (rc.Width - rc.X) / 2;
                                             c1[0].Y = (rc.Height - rc.Y) / 2;
                                             c1[1].X = (w_l - rc.X);
-                                            c1[1].Y = (w_m + w_1 - rc.Y);
+                                            c1[1].Y = (w_m + w_Drop - rc.Y);
                                             double r1 = GetRadian(c1, 0);
 
                                             c1[1] = new System.Windows.Point(System.Math.Abs(c1[0].X - c1[1].X), System.Math.Abs(c1[0].Y - c1[1].Y));
@@ -1430,26 +1430,26 @@ namespace JalvoRia.VBReport.Wpf
                                         else
                                         {
                                             i1 = w_l;
-                                            u1 = w_m + w_1;
+                                            u1 = w_m + w_Drop;
 
-                                            if (fontULine != 0 || (fontStyle & 4) != 0)
+                                            if (fontULine != 0 || (fontStyle & (int)Define.FontStyle.StrikeOut) != 0)
                                             {
                                                 // The underline and strike-through run sits on the
                                                 // bottom of the line and is shifted by two thirds of
                                                 // the segment offset.
-                                                int BC4 = iXofs[w_j] * 2 / 3;
+                                                int ulineShift = iXofs[w_j] * 2 / 3;
                                                 if (P1[0].X == Int32.MaxValue)
                                                 {
-                                                    P1[0] = new System.Windows.Point(w_l + BC4, w_m + pShwD[w_Char_C] * w_Zoom / 1000);
+                                                    P1[0] = new System.Windows.Point(w_l + ulineShift, w_m + pShwD[w_Char_C] * w_Zoom / 1000);
                                                 }
-                                                P1[1] = new System.Windows.Point((w_l + sizeN.Width + BC4), (P1[0].Y));
+                                                P1[1] = new System.Windows.Point((w_l + sizeN.Width + ulineShift), (P1[0].Y));
                                             }
                                         }
 
                                         double dr = 0;
                                         // An underlined line is lifted by 12% of the first line's
                                         // height to leave room for the rule under it.
-                                        double dx = fontULine != 0 ? -(pShwD[0] * w_Zoom / 1000 * 12d / 100d) : 0;
+                                        double dy = fontULine != 0 ? -(pShwD[0] * w_Zoom / 1000 * 12d / 100d) : 0;
 
                                         int theta = 0;
 
@@ -1466,41 +1466,41 @@ namespace JalvoRia.VBReport.Wpf
                                             theta = angle;
                                         }
 
-                                        var d0 = System.Windows.FontWeights.Normal;
-                                        var d1 = System.Windows.FontStyles.Normal;
+                                        var weight = System.Windows.FontWeights.Normal;
+                                        var wStyle = System.Windows.FontStyles.Normal;
 
-                                        if ((fontStyle & (int)0x01) != 0) { d0 = System.Windows.FontWeights.Bold; }
-                                        if ((fontStyle & (int)0x02) != 0) { d1 = System.Windows.FontStyles.Italic; }
+                                        if ((fontStyle & (int)Define.FontStyle.Bold) != 0) { weight = System.Windows.FontWeights.Bold; }
+                                        if ((fontStyle & (int)Define.FontStyle.Italic) != 0) { wStyle = System.Windows.FontStyles.Italic; }
 
-                                        Rect d = new Rect(clip.X, clip.Y, clip.Width - clip.X + 1, clip.Height - clip.Y + 1);
+                                        Rect wRect = new Rect(clip.X, clip.Y, clip.Width - clip.X + 1, clip.Height - clip.Y + 1);
 
                                         // Fast path: the rest of the line is drawn in one call and
                                         // the line loop ends. It is never taken with underline or
                                         // strike-through, which need per-character rules.
                                         if (fast
-                                           && fontULine == 0 && (fontStyle & (int)0x04) == 0)
+                                           && fontULine == 0 && (fontStyle & (int)Define.FontStyle.StrikeOut) == 0)
                                         {
-                                            var d2 = new System.Windows.Media.FormattedText(wstr.Substring(w_Line_C).ToString(),
+                                            var lineText = new System.Windows.Media.FormattedText(wstr.Substring(w_Line_C).ToString(),
                                             new System.Globalization.CultureInfo(System.Globalization.CultureInfo.CurrentCulture.LCID),
                                             System.Windows.FlowDirection.LeftToRight,
-                                            new Typeface(new System.Windows.Media.FontFamily(GetFontNameWithEudc(font)), d1, d0, System.Windows.FontStretches.Normal),
+                                            new Typeface(new System.Windows.Media.FontFamily(GetFontNameWithEudc(font)), wStyle, weight, System.Windows.FontStretches.Normal),
                                             font.Size,
                                             new SolidColorBrush(System.Windows.Media.Color.FromArgb(ClF.A, ClF.R, ClF.G, ClF.B)));
 
                                             // Clip, translate and the optional rotate are pushed
                                             // and then popped in reverse order. Any change here
                                             // must keep pushes and pops balanced.
-                                            this.drawingContext.PushClip(new RectangleGeometry(d));
-                                            this.drawingContext.PushTransform(new TranslateTransform(i1 + dr, u1 + dx));
+                                            this.drawingContext.PushClip(new RectangleGeometry(wRect));
+                                            this.drawingContext.PushTransform(new TranslateTransform(i1 + dr, u1 + dy));
 
-                                            var d3 = new System.Windows.Point(0, 0);
+                                            var origin = new System.Windows.Point(0, 0);
 
                                             if (theta != 0)
                                             {
                                                 this.drawingContext.PushTransform(new RotateTransform(theta));
                                             }
 
-                                            this.drawingContext.DrawText(d2, d3);
+                                            this.drawingContext.DrawText(lineText, origin);
 
                                             if (theta != 0)
                                             {
@@ -1510,42 +1510,42 @@ namespace JalvoRia.VBReport.Wpf
                                             this.drawingContext.Pop();
                                             this.drawingContext.Pop();
 
-                                            b1 = false;
+                                            isDrawing = false;
 
                                             break;
                                         }
 
-                                        var d4 = new System.Windows.Media.FormattedText(wstr.Substring(w_Line_C, 1).ToString(),
+                                        var ft = new System.Windows.Media.FormattedText(wstr.Substring(w_Line_C, 1).ToString(),
                                         new System.Globalization.CultureInfo(System.Globalization.CultureInfo.CurrentCulture.LCID),
                                         System.Windows.FlowDirection.LeftToRight,
-                                        new Typeface(new System.Windows.Media.FontFamily(GetFontNameWithEudc(font)), d1, d0, System.Windows.FontStretches.Normal),
+                                        new Typeface(new System.Windows.Media.FontFamily(GetFontNameWithEudc(font)), wStyle, weight, System.Windows.FontStretches.Normal),
                                         font.Size,
                                         new SolidColorBrush(System.Windows.Media.Color.FromArgb(ClF.A, ClF.R, ClF.G, ClF.B)));
 
-                                        this.drawingContext.PushClip(new RectangleGeometry(d));
+                                        this.drawingContext.PushClip(new RectangleGeometry(wRect));
 
                                         // Centered and spread text is shifted left by the first
                                         // segment's offset to cancel the side bearing.
-                                        int BC3;
+                                        int textShift;
                                         switch (alcH)
                                         {
                                             case 2:
                                             case 7:
-                                                BC3 = -iXofs[0];
+                                                textShift = -iXofs[0];
                                                 break;
                                             default:
-                                                BC3 = 0;
+                                                textShift = 0;
                                                 break;
                                         }
 
-                                        var d5 = new System.Windows.Point(i1 + dr + BC3, u1 + dx);
+                                        var wPoint = new System.Windows.Point(i1 + dr + textShift, u1 + dy);
 
-                                        this.drawingContext.PushTransform(new TranslateTransform(d5.X, d5.Y));
+                                        this.drawingContext.PushTransform(new TranslateTransform(wPoint.X, wPoint.Y));
 
-                                        d5 = new System.Windows.Point(0, 0);
+                                        wPoint = new System.Windows.Point(0, 0);
 
                                         if (theta != 0) { this.drawingContext.PushTransform(new RotateTransform(theta)); }
-                                        this.drawingContext.DrawText(d4, d5);
+                                        this.drawingContext.DrawText(ft, wPoint);
                                         if (theta != 0) { this.drawingContext.Pop(); }
 
                                         this.drawingContext.Pop();
@@ -1564,24 +1564,24 @@ namespace JalvoRia.VBReport.Wpf
                                             // coordinates.
                                             P1[0].X = P1[0].X - iXofs[0] * 3 / 2;
                                             P1[1].X = P1[1].X - iXofs[0] * 3 / 2;
-                                            if (fontULine == 2)
+                                            if (fontULine == (int)Define.UnderLine.DoubleUnderLine)
                                             {
-                                                PolylineEx(P1, 2, w_LW * 2, 33u, ClF, System.Drawing.Color.White, null);
+                                                PolylineEx(P1, 2, w_LW * 2, (uint)PenStyle.PsDouble, ClF, System.Drawing.Color.White, null);
                                             }
                                             else
                                             {
-                                                PolylineEx(P1, 2, w_LW, 1u, ClF, System.Drawing.Color.White, null);
+                                                PolylineEx(P1, 2, w_LW, (uint)PenStyle.PsSolid, ClF, System.Drawing.Color.White, null);
                                             }
 
                                             P1[0].X = P1[0].X + iXofs[0] * 3 / 2;
                                             P1[1].X = P1[1].X + iXofs[0] * 3 / 2;
                                             // With strike-through the segment is still needed
                                             // below, which moves the start on instead.
-                                            if ((fontStyle & (int)0x04) == 0)
+                                            if ((fontStyle & (int)Define.FontStyle.StrikeOut) == 0)
                                                 P1[0] = P1[1];
                                         }
 
-                                        if ((fontStyle & (int)0x04) != 0)
+                                        if ((fontStyle & (int)Define.FontStyle.StrikeOut) != 0)
                                         {
                                             w_LW = (int)(fontPoint * 12700d / 10d);
                                             P1[0].X = P1[0].X - iXofs[0] * 3 / 2;
@@ -1590,7 +1590,7 @@ namespace JalvoRia.VBReport.Wpf
                                             // the first line's height.
                                             P1[0].Y = P1[0].Y - pShwD[0] * w_Zoom / 1000 / 2;
                                             P1[1].Y = P1[1].Y - pShwD[0] * w_Zoom / 1000 / 2;
-                                            PolylineEx(P1, 2, w_LW, 1u, ClF, System.Drawing.Color.White, null);
+                                            PolylineEx(P1, 2, w_LW, (uint)PenStyle.PsSolid, ClF, System.Drawing.Color.White, null);
                                             P1[0].X = P1[0].X + iXofs[0] * 3 / 2;
                                             P1[1].X = P1[1].X + iXofs[0] * 3 / 2;
                                             P1[0].Y = P1[0].Y + pShwD[0] * w_Zoom / 1000 / 2;
@@ -1612,7 +1612,7 @@ namespace JalvoRia.VBReport.Wpf
                                     var oL = 0;
                                     if (wn != 0)
                                     {
-                                        w_n1 = w_n1 + (double)wl / (double)wn - wl / wn;
+                                        w_n1 = w_n1 + (double)wl / wn - wl / wn;
                                         oL = (int)w_n1;
                                         w_n1 = w_n1 - oL;
                                         oL = oL + wl / wn;
@@ -1648,17 +1648,17 @@ namespace JalvoRia.VBReport.Wpf
                                         {
                                             if (w_l >= rc.Height)
                                             {
-                                                b1 = false;
+                                                isDrawing = false;
                                             }
                                         }
                                         else
                                         {
                                             if (w_l >= rc.Width)
                                             {
-                                                b1 = false;
+                                                isDrawing = false;
                                             }
                                         }
-                                        if (!b1)
+                                        if (!isDrawing)
                                         {
                                             break;
                                         }
@@ -1691,7 +1691,7 @@ namespace JalvoRia.VBReport.Wpf
                                 }
                         }
 
-                        if (!b1)
+                        if (!isDrawing)
                         {
                             break;
                         }
