@@ -38,7 +38,7 @@ namespace JalvoRia.VBReport.Wpf
             int currentFontULine = textInfo[0].fontULine != 0 ? textInfo[0].fontULine : fontULine;
             
             double currentFontPointR;
-            bool isASCII = true;
+            bool isDBCSfont = true;
             bool isFontChange = false;
             System.Drawing.FontStyle drawingFontStyle = System.Drawing.FontStyle.Regular;
             if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)
@@ -52,7 +52,7 @@ namespace JalvoRia.VBReport.Wpf
             // give 96*12/72 = 16 pixels. The size is clamped to at least 1 because a GDI+ font of
             // size 0 would throw.
             int size = (int)((dpiX * pageZoom / 100) * currentFontPoint / 72);
-            System.Drawing.Font font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isASCII ? (byte)128 : (byte)0);
+            System.Drawing.Font font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isDBCSfont ? (byte)128 : (byte)0);
             // The width of ten digits divided by 10 gives an average digit cell. Digits later
             // reuse this cell instead of being measured one by one, and it is also the fallback
             // when a glyph measures as zero.
@@ -66,7 +66,7 @@ namespace JalvoRia.VBReport.Wpf
             List<int> rowLength = new List<int>();
             List<int> rowHeight = new List<int>();
             List<int> rowWidth = new List<int>();
-            List<int> rowULine = new List<int>();
+            List<int> rowGapCount = new List<int>();
             List<int> rowCharCount = new List<int>();
             List<int> colTurn = new List<int>();
             List<List<System.Drawing.Size>> sizes = new List<List<System.Drawing.Size>>();
@@ -79,19 +79,19 @@ namespace JalvoRia.VBReport.Wpf
             UVSString u = new UVSString();
             uint code;
             int charNumInRow = 0;
-            int charSpaceCount = 0;
+            int wordCharCount = 0;
             int prev = 0;
-            int charMaxWidth = 0;
-            int charMaxHeight = 0;
-            bool isNotTurn = true;
-            bool isCharTurn = true;
+            int sizeIndex = 0;
+            int nextRow = 0;
+            bool isTurn = true;
+            bool isRowStart = true;
             bool isWordWrap = false;
             rowStart.Add(0);
             rowLength.Add(0);
             colTurn.Add(0);
             rowHeight.Add(0);
             int charWidth;
-            int charUlineEnd = 0;
+            int wrapPos = 0;
             int yIndent = 0;
             if (sIdnt != 0)
             {
@@ -119,7 +119,7 @@ namespace JalvoRia.VBReport.Wpf
             currentFontPointR = currentFontPoint;
             if (((currentFontStyle & (int)Define.FontStyle.Subscript) != 0) || ((currentFontStyle & (int)Define.FontStyle.Superscript) != 0))
             {
-                currentFontPointR = currentFontPointR * 2 / (double)3;
+                currentFontPointR = currentFontPointR * 2 / 3;
             }
             drawingFontStyle = System.Drawing.FontStyle.Regular;
             if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)
@@ -131,7 +131,7 @@ namespace JalvoRia.VBReport.Wpf
 
             font.Dispose();
             size = (int)(dpiX * zoom / 100 * currentFontPointR / 72);
-            font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isASCII ? (byte)128 : (byte)0);
+            font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isDBCSfont ? (byte)128 : (byte)0);
 
 
 
@@ -201,7 +201,7 @@ namespace JalvoRia.VBReport.Wpf
                             currentFontPointR = currentFontPoint;
                             if (((currentFontStyle & (int)Define.FontStyle.Subscript) != 0) || ((currentFontStyle & (int)Define.FontStyle.Superscript) != 0))
                             {
-                                currentFontPointR = currentFontPointR * 2 / (double)3;
+                                currentFontPointR = currentFontPointR * 2 / 3;
                             }
                             drawingFontStyle = System.Drawing.FontStyle.Regular;
                             if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)
@@ -212,23 +212,23 @@ namespace JalvoRia.VBReport.Wpf
                                 drawingFontStyle |= System.Drawing.FontStyle.Strikeout;
                             font.Dispose();
                             size = (int)(dpiX * zoom / 100 * currentFontPointR / 72);
-                            font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isASCII ? (byte)128 : (byte)0);
+                            font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isDBCSfont ? (byte)128 : (byte)0);
                             break;
                         }
                     default:
-                        // "isASCII" is actually true for full-width characters and the backslash,
-                        // and false for narrow ones. The value selects the GDI charset byte, 128
+                        // isDBCSfont is true for full-width characters and the backslash, and
+                        // false for narrow ones. The value selects the GDI charset byte, 128
                         // or 0, passed to the Font constructor. Switching between the two forces
                         // the font to be rebuilt.
                         if (code >= 0x100 || code == '\\')//全角文字
                         {
-                            if (!isASCII) isFontChange = true;
-                            isASCII = true;
+                            if (!isDBCSfont) isFontChange = true;
+                            isDBCSfont = true;
                         }
                         else
                         {
-                            if (isASCII) isFontChange = true;
-                            isASCII = false;
+                            if (isDBCSfont) isFontChange = true;
+                            isDBCSfont = false;
                         }
 
                         if (isFontChange)
@@ -237,7 +237,7 @@ namespace JalvoRia.VBReport.Wpf
                             currentFontPointR = currentFontPoint;
                             if (((currentFontStyle & (int)Define.FontStyle.Subscript) != 0) || ((currentFontStyle & (int)Define.FontStyle.Superscript) != 0))
                             {
-                                currentFontPointR = currentFontPointR * 2 / (double)3;
+                                currentFontPointR = currentFontPointR * 2 / 3;
                             }
                             drawingFontStyle = System.Drawing.FontStyle.Regular;
                             if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)
@@ -248,17 +248,16 @@ namespace JalvoRia.VBReport.Wpf
                                 drawingFontStyle |= System.Drawing.FontStyle.Strikeout;
                             font.Dispose();
                             size = (int)(dpiX * zoom / 100 * currentFontPointR / 72);
-                            font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isASCII ? (byte)128 : (byte)0);
+                            font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isDBCSfont ? (byte)128 : (byte)0);
                             sizef = MeasureCharacterRanges("0123456789", font);
                             sizeZWidth = (int)(sizef.Width / 10);
                             sizeZHeight = (int)(sizef.Height);
                         }
 
 
-                        // Despite its name, isASCIIChar is true for code points of 0x100 and
-                        // above. These are wrap points at every character, while narrow text wraps
-                        // only at spaces.
-                        bool isASCIIChar = code >= 0x100;
+                        // isDbcsChar is true for code points of 0x100 and above. These are wrap
+                        // points at every character, while narrow text wraps only at spaces.
+                        bool isDbcsChar = code >= 0x100;
                         System.Drawing.Size size1 = new System.Drawing.Size();
                         charWidth = 1;
                         if (code >= '0' && code <= '9')
@@ -278,7 +277,7 @@ namespace JalvoRia.VBReport.Wpf
                         // example, 20 becomes 22.
                         size1.Height = size1.Height * 11 / 10;
 
-                        isNotTurn = false;
+                        isTurn = false;
                         switch (alcH)
                         {
                             case (int)HAlign.FitFixed:
@@ -286,18 +285,18 @@ namespace JalvoRia.VBReport.Wpf
                                 // For these alignments, a character that would reach dy starts a
                                 // new column. For the other alignments, this happens only when
                                 // vertical alignment or alcK asks for it.
-                                if (row + size1.Height >= dy) { isNotTurn = true; }
+                                if (row + size1.Height >= dy) { isTurn = true; }
                                 break;
                             default:
                                 if ((alcV == (int)VAlign.Fixed || alcV == (int)VAlign.Scatter || alcK != (int)KLevel.Basis))
                                 {
-                                    if (row + size1.Height >= dy) { isNotTurn = true; }
+                                    if (row + size1.Height >= dy) { isTurn = true; }
                                 }
                                 break;
                         }
-                        if (code == '\n') isNotTurn = true;
+                        if (code == '\n') isTurn = true;
                         //改行まわりここから
-                        if (isNotTurn && !isCharTurn && code != ' ' && code != 0x3000)//改行
+                        if (isTurn && !isRowStart && code != ' ' && code != 0x3000)//改行
                         {
                             if (code == '\n')
                             {
@@ -305,21 +304,21 @@ namespace JalvoRia.VBReport.Wpf
                                 // Scatter spacing skips those columns.
                                 colTurn[rowCount] = 1;
                                 charNumInRow++;
-                                charUlineEnd = charNumInRow;
+                                wrapPos = charNumInRow;
                             }
-                            else if (v[charUlineEnd] == (int)ControlChar.FONT_CHANGE && page > 0)
+                            else if (v[wrapPos] == (int)ControlChar.FONT_CHANGE && page > 0)
                             {
                                 page--;
                             }
-                            if (isWordWrap && isASCIIChar)
+                            if (isWordWrap && isDbcsChar)
                             {
-                                charUlineEnd = charNumInRow;
+                                wrapPos = charNumInRow;
                             }
-                            rowLength[rowCount] = charUlineEnd - rowStart[rowCount];
+                            rowLength[rowCount] = wrapPos - rowStart[rowCount];
                             // The scan restarts at the last wrap point. The decrement below
                             // cancels the for-loop increment, so that character is the first one
                             // read in the new column.
-                            charNumInRow = charUlineEnd;
+                            charNumInRow = wrapPos;
                             rowCount++;
                             rowStart.Add(charNumInRow);
                             rowLength.Add(0);
@@ -327,39 +326,39 @@ namespace JalvoRia.VBReport.Wpf
                             rowHeight.Add(0);
                             row = 0;
                             charNumInRow--;
-                            isCharTurn = true;
+                            isRowStart = true;
                             isWordWrap = false;
                         }
                         else
                         {
-                            if (!isASCIIChar)
+                            if (!isDbcsChar)
                             {
                                 // Inside narrow text, the wrap point moves only at a space once a
                                 // word has been seen. The column then breaks after the last whole
                                 // word rather than mid-word.
                                 if (code == ' ')
                                 {
-                                    if (charSpaceCount != 0)
+                                    if (wordCharCount != 0)
                                     {
                                         isWordWrap = true;
                                     }
                                     // charWidth is always 1 here, so the wrap point is the index
                                     // after this character.
-                                    charUlineEnd = charNumInRow + charWidth;
+                                    wrapPos = charNumInRow + charWidth;
                                 }
                                 else
                                 {
-                                    charSpaceCount++;
+                                    wordCharCount++;
                                 }
                                 if (!isWordWrap)
                                 {
-                                    charUlineEnd = charNumInRow + charWidth;
+                                    wrapPos = charNumInRow + charWidth;
                                 }
                             }
                             else
                             {
                                 isWordWrap = true;
-                                charUlineEnd = charNumInRow + charWidth;
+                                wrapPos = charNumInRow + charWidth;
                             }
                             if (rowWidth.Count <= rowCount)
                             {
@@ -369,16 +368,14 @@ namespace JalvoRia.VBReport.Wpf
                             {
                                 rowWidth[rowCount] = size1.Width;
                             }
-                            List<System.Drawing.Size> tmp = sizes[rowCount];
-                            tmp.Add(size1);
-                            sizes[rowCount] = tmp;
+                            sizes[rowCount].Add(size1);
 
                             // A newline is stored with a size but the index steps back. The break
                             // branch handles it on the next pass of the loop.
                             if (code == '\n') charNumInRow--;
                             row += size1.Height;
                             charNumInRow += charWidth - 1;//uvs
-                            isCharTurn = false;
+                            isRowStart = false;
                         }
                         break;
                 }
@@ -387,7 +384,7 @@ namespace JalvoRia.VBReport.Wpf
             // of columns.
             rowLength[rowCount] = charNumInRow - rowStart[rowCount];
             rowCount++;
-            isASCII = true;
+            isDBCSfont = true;
             isFontChange = true;
             // The font state is reset to the first segment so that the measuring pass replays the
             // same sequence of font changes as the first pass.
@@ -438,13 +435,13 @@ namespace JalvoRia.VBReport.Wpf
                 {
                     rowHeight[rowCount] = 0;
                 }
-                if (rowULine.Count <= rowCount)
+                if (rowGapCount.Count <= rowCount)
                 {
-                    rowULine.Add(0);
+                    rowGapCount.Add(0);
                 }
                 else
                 {
-                    rowULine[rowCount] = 0;
+                    rowGapCount[rowCount] = 0;
                 }
                 if (rowCharCount.Count <= rowCount)
                 {
@@ -456,7 +453,7 @@ namespace JalvoRia.VBReport.Wpf
                 }
                 if (u.Length == 0) continue;
                 prev = 0;
-                charMaxWidth = 0;
+                sizeIndex = 0;
                 for (charNumInRow = 0; charNumInRow < rowLength[rowCount]; charNumInRow++)
                 {
                     if (charNumInRow >= u.Length) break;
@@ -506,13 +503,13 @@ namespace JalvoRia.VBReport.Wpf
                     }
                     if (code >= 0x100 || code == '\\')//全角文字
                     {
-                        if (!isASCII) isFontChange = true;
-                        isASCII = true;
+                        if (!isDBCSfont) isFontChange = true;
+                        isDBCSfont = true;
                     }
                     else
                     {
-                        if (isASCII) isFontChange = true;
-                        isASCII = false;
+                        if (isDBCSfont) isFontChange = true;
+                        isDBCSfont = false;
                     }
 
                     if (angle != GetAngle(UVSString.ConvertFromUtf32(code)))
@@ -529,7 +526,7 @@ namespace JalvoRia.VBReport.Wpf
                         {
                             // Sub and superscript are measured at two thirds, the size they are
                             // drawn at. The size feeds squareWidth and the fallback cell.
-                            currentFontPointR = currentFontPointR * 2 / (double)3;
+                            currentFontPointR = currentFontPointR * 2 / 3;
                         }
                         drawingFontStyle = System.Drawing.FontStyle.Regular;
                         if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)
@@ -540,7 +537,7 @@ namespace JalvoRia.VBReport.Wpf
                             drawingFontStyle |= System.Drawing.FontStyle.Strikeout;
                         font.Dispose();
                         size = (int)(dpiX * zoom / 100 * currentFontPointR / 72);
-                        font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isASCII ? (byte)128 : (byte)0);
+                        font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isDBCSfont ? (byte)128 : (byte)0);
                         // The full-width square sets the minimum column width. charTurn, half of
                         // its left bearing, shifts every column so that glyph ink lines up with
                         // rc.X.
@@ -551,11 +548,11 @@ namespace JalvoRia.VBReport.Wpf
                     List<System.Drawing.Size> rowSizes = sizes[rowCount];
                     // A character with no stored size from the first pass, such as one after a
                     // rewound marker, gets the square's size so that the indexes stay aligned.
-                    if (rowSizes.Count <= charMaxWidth)
+                    if (rowSizes.Count <= sizeIndex)
                     {
                         rowSizes.Add(new System.Drawing.Size((int)sizef.Width, (int)sizef.Height));
                     }
-                    System.Drawing.Size charSize = rowSizes[charMaxWidth];
+                    System.Drawing.Size charSize = rowSizes[sizeIndex];
                     if (code != '\n')
                     {
                         // With a non-Basis alcK, a space that would overflow dy does not add
@@ -572,7 +569,7 @@ namespace JalvoRia.VBReport.Wpf
                     }
                     charWidth = 1;
                     // prev == 2 marks a full-width character. The following character then counts
-                    // as one more gap slot in rowULine, which Scatter and Fixed divide the free
+                    // as one more gap slot in rowGapCount, which Scatter and Fixed divide the free
                     // height by.
                     if (charNumInRow != 0 && code > 0x100)
                     {
@@ -581,12 +578,12 @@ namespace JalvoRia.VBReport.Wpf
                     rowCharCount[rowCount]++;
                     if ((prev == 1 && charWidth == 2) || (prev == 2 && charWidth == 2) || (prev == 2 && charWidth == 1))
                     {
-                        rowULine[rowCount]++;
+                        rowGapCount[rowCount]++;
                     }
                     prev = charWidth;
                     // charWidth is 1 here, so this leaves rowCount unchanged.
                     rowCount += charWidth - 1;
-                    charMaxWidth++;
+                    sizeIndex++;
                 }
             }
 
@@ -602,7 +599,7 @@ namespace JalvoRia.VBReport.Wpf
             if (rowCount > 1) widthSum2 += lineSpace * (rowCount - 1);//行間
 
 
-            isASCII = true;
+            isDBCSfont = true;
             isFontChange = true;
             currentFontName = fontName;
             currentFontPoint = fontPoint;
@@ -672,45 +669,45 @@ namespace JalvoRia.VBReport.Wpf
                 switch (alcH)
                 {
                     case (int)HAlign.LeftAlign:
-                        charMaxHeight = rowCount + 1;
-                        for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                        nextRow = rowCount + 1;
+                        for (; nextRow < rowStart.Count; nextRow++)
                         {
-                            widthSum += rowWidth[charMaxHeight] + lineSpace;
+                            widthSum += rowWidth[nextRow] + lineSpace;
                         }
                         break;
                     case (int)HAlign.FitParent:
                     case (int)HAlign.CenteringH:
                         widthSum += (rc.Width - rc.X - widthSum2) / 2;
-                        charMaxHeight = rowCount + 1;
-                        for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                        nextRow = rowCount + 1;
+                        for (; nextRow < rowStart.Count; nextRow++)
                         {
-                            widthSum += rowWidth[charMaxHeight] + lineSpace;
+                            widthSum += rowWidth[nextRow] + lineSpace;
                         }
                         break;
                     case (int)HAlign.RightAlign:
                         widthSum = rc.Width - widthSum2 - charTurn;
-                        charMaxHeight = rowCount + 1;
-                        for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                        nextRow = rowCount + 1;
+                        for (; nextRow < rowStart.Count; nextRow++)
                         {
-                            widthSum += rowWidth[charMaxHeight] + lineSpace;
+                            widthSum += rowWidth[nextRow] + lineSpace;
                         }
                         break;
                     case (int)HAlign.FitFixed:
                         if (rowStart.Count == 1)
                         {
                             widthSum = rc.Width - widthSum2 - charTurn;
-                            charMaxHeight = rowCount + 1;
-                            for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                            nextRow = rowCount + 1;
+                            for (; nextRow < rowStart.Count; nextRow++)
                             {
-                                widthSum += rowWidth[charMaxHeight] + lineSpace;
+                                widthSum += rowWidth[nextRow] + lineSpace;
                             }
                         }
                         else
                         {
-                            charMaxHeight = rowCount + 1;
-                            for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                            nextRow = rowCount + 1;
+                            for (; nextRow < rowStart.Count; nextRow++)
                             {
-                                widthSum += rowWidth[charMaxHeight] + lineSpace;
+                                widthSum += rowWidth[nextRow] + lineSpace;
                             }
                             // A multi-column Basis or FitFixed layout spreads the leftover width
                             // across the gaps. Column i gets the fraction (n - i - 1)/(n - 1) of
@@ -722,18 +719,18 @@ namespace JalvoRia.VBReport.Wpf
                         if (rowStart.Count == 1)
                         {
                             widthSum += (rc.Width - rc.X - widthSum2) / 2;
-                            charMaxHeight = rowCount + 1;
-                            for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                            nextRow = rowCount + 1;
+                            for (; nextRow < rowStart.Count; nextRow++)
                             {
-                                widthSum += rowWidth[charMaxHeight] + lineSpace;
+                                widthSum += rowWidth[nextRow] + lineSpace;
                             }
                         }
                         else
                         {
-                            charMaxHeight = rowCount + 1;
-                            for (; charMaxHeight < rowStart.Count; charMaxHeight++)
+                            nextRow = rowCount + 1;
+                            for (; nextRow < rowStart.Count; nextRow++)
                             {
-                                widthSum += rowWidth[charMaxHeight] + lineSpace;
+                                widthSum += rowWidth[nextRow] + lineSpace;
                             }
                             widthSum += (rc.Width - rc.X - widthSum2) * (rowStart.Count - rowCount - 1) / (rowStart.Count > 1 ? rowStart.Count - 1 : 1);
                         }
@@ -764,11 +761,11 @@ namespace JalvoRia.VBReport.Wpf
                 int yIndentAss = 0;
                 System.Windows.Point[] drawPoints = new System.Windows.Point[2];
                 // The int.MaxValue X means no line segment has been started yet in this column.
-                drawPoints[0].X = drawPoints[0].Y = drawPoints[1].X = drawPoints[1].Y = 2147483647;
+                drawPoints[0].X = drawPoints[0].Y = drawPoints[1].X = drawPoints[1].Y = int.MaxValue;
                 // The pen width for underline and strikeout is 110 times the column width, and a
                 // double underline gets twice that.
                 int lineSize = rowWidth[rowCount] * 110;
-                charMaxWidth = 0;
+                sizeIndex = 0;
                 for (charNumInRow = 0; charNumInRow < rowLength[rowCount]; charNumInRow++)
                 {//1字ずつ
                     if (charNumInRow >= u.Length) break;
@@ -833,13 +830,13 @@ namespace JalvoRia.VBReport.Wpf
                     }
                     if (code >= 0x100 || code == '\\')//全角文字
                     {
-                        if (!isASCII) isFontChange = true;
-                        isASCII = true;
+                        if (!isDBCSfont) isFontChange = true;
+                        isDBCSfont = true;
                     }
                     else
                     {
-                        if (isASCII) isFontChange = true;
-                        isASCII = false;
+                        if (isDBCSfont) isFontChange = true;
+                        isDBCSfont = false;
                     }
 
                     if (angle != GetAngle(UVSString.ConvertFromUtf32(code)))
@@ -855,7 +852,7 @@ namespace JalvoRia.VBReport.Wpf
                         currentFontPointR = currentFontPoint;
                         if (((currentFontStyle & (int)Define.FontStyle.Subscript) != 0) || ((currentFontStyle & (int)Define.FontStyle.Superscript) != 0))
                         {
-                            currentFontPointR = currentFontPointR * 2 / (double)3;
+                            currentFontPointR = currentFontPointR * 2 / 3;
                         }
                         drawingFontStyle = System.Drawing.FontStyle.Regular;
                         if ((currentFontStyle & (int)Define.FontStyle.Bold) != 0)
@@ -868,21 +865,21 @@ namespace JalvoRia.VBReport.Wpf
                         // Only the drawing pass applies fitPer, and it uses dpiY where the
                         // measuring passes use dpiX.
                         size = (int)(dpiY * zoom / 100 * currentFontPointR / 72 * fitPer / 1000);
-                        font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isASCII ? (byte)128 : (byte)0);
+                        font = new System.Drawing.Font(currentFontName, size > 0 ? size : 1, drawingFontStyle, System.Drawing.GraphicsUnit.Pixel, isDBCSfont ? (byte)128 : (byte)0);
                     }
                     charWidth = 1;
 
-                    // charMaxWidth walks sizes in step with the visible characters. Any control
+                    // sizeIndex walks sizes in step with the visible characters. Any control
                     // that advances it must also have a stored size, or the index runs past the
                     // end.
-                    System.Drawing.Size size1 = sizes[rowCount][charMaxWidth];
+                    System.Drawing.Size size1 = sizes[rowCount][sizeIndex];
                     size1.Width = size1.Width * fitPer / 1000;
                     size1.Height = size1.Height * fitPer / 1000;
                     if (!isTate)
                     {
                         // The glyph is centred in the column, then moved by GetOffset for small
                         // kana and punctuation.
-                        xIndentAss = (rowWidth[rowCount] - sizes[rowCount][charMaxWidth].Width) / 2 * fitPer / 1000;
+                        xIndentAss = (rowWidth[rowCount] - sizes[rowCount][sizeIndex].Width) / 2 * fitPer / 1000;
                         xIndentAss += GetOffset(UVSString.ConvertFromUtf32(code), size1).Width;
                         yIndentAss = GetOffset(UVSString.ConvertFromUtf32(code), size1).Height;
 
@@ -939,7 +936,7 @@ namespace JalvoRia.VBReport.Wpf
 
                         if (currentFontULine != 0)
                         {
-                            if (drawPoints[0].X == 2147483647)
+                            if (drawPoints[0].X == int.MaxValue)
                             {
                                 // The underline runs down the right edge of the column. The
                                 // strikeout below runs down its centre.
@@ -962,7 +959,7 @@ namespace JalvoRia.VBReport.Wpf
                         }
                         if ((currentFontStyle & (int)Define.FontStyle.StrikeOut) != 0)
                         {
-                            if (drawPoints[0].X == 2147483647)
+                            if (drawPoints[0].X == int.MaxValue)
                             {
                                 drawPoints[0] = new System.Windows.Point(widthSum + rowWidth[rowCount] * fitPer / 1000 / 2, heightSum);
                             }
@@ -975,7 +972,7 @@ namespace JalvoRia.VBReport.Wpf
 
 
                     }
-                    charMaxWidth++;
+                    sizeIndex++;
                     heightSum += size1.Height;//改めて語ると１文字描画ごとのｙ座標
                     charNumInRow += charWidth - 1;
                     if (alcV == (int)VAlign.Scatter)
@@ -987,7 +984,7 @@ namespace JalvoRia.VBReport.Wpf
                                 // Scatter spreads the free height over the gap slots, but not in
                                 // the last column or in columns ended by a newline. A slot count
                                 // of zero is treated as 1 to avoid dividing by zero.
-                                heightSum += (rc.Height - rc.Y - heightSum2) / (rowULine[rowCount] <= 0 ? 1 : rowULine[rowCount]);
+                                heightSum += (rc.Height - rc.Y - heightSum2) / (rowGapCount[rowCount] <= 0 ? 1 : rowGapCount[rowCount]);
                             }
                         }
                     }
@@ -995,7 +992,7 @@ namespace JalvoRia.VBReport.Wpf
                     {
                         if (charWidth == 2 || code >= 0x100)
                         {
-                            heightSum += (rc.Height - rc.Y - heightSum2) / (rowULine[rowCount] <= 0 ? 1 : rowULine[rowCount]);
+                            heightSum += (rc.Height - rc.Y - heightSum2) / (rowGapCount[rowCount] <= 0 ? 1 : rowGapCount[rowCount]);
                         }
                     }
                     isTate = false;
