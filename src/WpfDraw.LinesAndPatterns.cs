@@ -56,10 +56,10 @@ namespace JalvoRia.VBReport.Wpf {
             Point p = default(Point);
             // The angular step is 5 degrees for large radii and 10 degrees for radii of 90 or
             // less, so small corners use fewer points.
-            int cnt = 5;
+            int step = 5;
             //  半径が90以下なら、精度を下げて持ち点をつくる
             if (r <= 90) {
-                cnt = 10;
+                step = 10;
             }
 
             // 図形の4つの角に同じ半径の円を描いたと想定し、
@@ -81,7 +81,7 @@ namespace JalvoRia.VBReport.Wpf {
             pcnt++;
 
             // 左上
-            for (int i = 180 + cnt; i < 270; i += cnt) {
+            for (int i = 180 + step; i < 270; i += step) {
                 p = new Point(
                     (int)(Math.Cos(i * 2 * dblPai / 360f) * r) + rc.X + r,
                     (int)(Math.Sin(i * 2 * dblPai / 360f) * r) + rc.Y + r);
@@ -100,7 +100,7 @@ namespace JalvoRia.VBReport.Wpf {
             pcnt++;
 
             // 右上
-            for (int i = 270 + cnt; i < 360; i += cnt) {
+            for (int i = 270 + step; i < 360; i += step) {
                 p = new Point(
                     (int)(Math.Cos(i * 2 * dblPai / 360f) * r) + rc.Width - r,
                     (int)(Math.Sin(i * 2 * dblPai / 360f) * r) + rc.Y + r);
@@ -119,7 +119,7 @@ namespace JalvoRia.VBReport.Wpf {
             pcnt++;
 
             // 右下
-            for (int i = cnt; i < 90; i += cnt) {
+            for (int i = step; i < 90; i += step) {
                 p = new Point(
                     (int)(Math.Cos(i * 2 * dblPai / 360f) * r) + rc.Width - r,
                     (int)(Math.Sin(i * 2 * dblPai / 360f) * r) + rc.Height - r);
@@ -138,7 +138,7 @@ namespace JalvoRia.VBReport.Wpf {
             pcnt++;
 
             // 左下
-            for (int i = 90 + cnt; i < 180; i += cnt) {
+            for (int i = 90 + step; i < 180; i += step) {
                 p = new Point(
                     (int)(Math.Cos(i * 2 * dblPai / 360f) * r) + rc.X + r,
                     (int)(Math.Sin(i * 2 * dblPai / 360f) * r) + rc.Height - r);
@@ -184,19 +184,19 @@ namespace JalvoRia.VBReport.Wpf {
 
             // As in MakeRoundRect, Width and Height hold right and bottom coordinates, so half
             // their distance from X and Y gives the radii.
-            int radioX = Math.Abs(rc.Width - rc.X) / 2;
-            int radioY = Math.Abs(rc.Height - rc.Y) / 2;
-            int maxRadio = Math.Max(radioX, radioY);
-            int cnt1 = 5;
-            if (maxRadio <= 90) {
-                cnt1 = 10;
+            int radiusX = Math.Abs(rc.Width - rc.X) / 2;
+            int radiusY = Math.Abs(rc.Height - rc.Y) / 2;
+            int maxRadius = Math.Max(radiusX, radiusY);
+            int step = 5;
+            if (maxRadius <= 90) {
+                step = 10;
             }
 
-            // 真円の中心点座標
-            int CenterX1 = System.Math.Min(rc.X, rc.Width);
-            int CenterY1 = Math.Min(rc.Y, rc.Height);
+            // 外接矩形の左上の座標
+            int nLeft = System.Math.Min(rc.X, rc.Width);
+            int nTop = Math.Min(rc.Y, rc.Height);
 
-            for (int i = angleS; i <= angleE; i += cnt1, cnt += 1) {
+            for (int i = angleS; i <= angleE; i += step, cnt += 1) {
                 // Quarter-point angles are placed exactly on the bounding edges to avoid cos/sin
                 // rounding errors on the axes.
                 switch (i % 360) {
@@ -204,34 +204,34 @@ namespace JalvoRia.VBReport.Wpf {
                         // 0度
                         pt[cnt] = new Point(
                             System.Math.Max(rc.Width, rc.X),
-                            CenterY1 + radioY);
+                            nTop + radiusY);
                         break;
 
                     case 90:
                         // 90度
                         pt[cnt] = new Point(
-                            CenterX1 + radioX,
+                            nLeft + radiusX,
                             Math.Max(rc.Height, rc.Y));
                         break;
 
                     case 180:
                         // 180度
                         pt[cnt] = new Point(
-                            CenterX1,
-                            CenterY1 + radioY);
+                            nLeft,
+                            nTop + radiusY);
                         break;
 
                     case 270:
                         // 270度
                         pt[cnt] = new Point(
-                            CenterX1 + radioX,
-                            CenterY1);
+                            nLeft + radiusX,
+                            nTop);
                         break;
 
                     default:
                         p = new Point(
-                            (int)(Math.Cos(i * 2 * dblPai / 360f) * radioX) + CenterX1 + radioX,
-                            (int)(Math.Sin(i * 2 * dblPai / 360f) * radioY) + CenterY1 + radioY);
+                            (int)(Math.Cos(i * 2 * dblPai / 360f) * radiusX) + nLeft + radiusX,
+                            (int)(Math.Sin(i * 2 * dblPai / 360f) * radiusY) + nTop + radiusY);
                         pt[cnt] = p;
                         break;
                 }
@@ -370,15 +370,15 @@ namespace JalvoRia.VBReport.Wpf {
             } else {
                 if (sy <= ey) {
                     if (sx <= ex) {
-                        ret = Math.Atan((double)(ey - sy) / (double)(ex - sx));
+                        ret = Math.Atan((ey - sy) / (ex - sx));
                     } else {
-                        ret = Math.Atan((double)(sx - ex) / (double)(ey - sy)) + dblP90;
+                        ret = Math.Atan((sx - ex) / (ey - sy)) + dblP90;
                     }
                 } else {
                     if (sx <= ex) {
-                        ret = Math.Atan((double)(ex - sx) / (double)(sy - ey)) + dblP90 * 3;
+                        ret = Math.Atan((ex - sx) / (sy - ey)) + dblP90 * 3;
                     } else {
-                        ret = Math.Atan((double)(sy - ey) / (double)(sx - ex)) + dblP90 * 2;
+                        ret = Math.Atan((sy - ey) / (sx - ex)) + dblP90 * 2;
                     }
                 }
             }
@@ -599,7 +599,7 @@ namespace JalvoRia.VBReport.Wpf {
             int zm = zoom;
 
             // 始点と終点の長さ
-            double wk = (double)Math.Sqrt(Math.Pow(sx - ex, 2) + Math.Pow(sy - ey, 2));
+            double wk = Math.Sqrt(Math.Pow(sx - ex, 2) + Math.Pow(sy - ey, 2));
 
             // Bit 1 of the first entry marks a double line: it is drawn as two parallel passes
             // offset to either side of the centre line, with the flag cleared in the copy so the
