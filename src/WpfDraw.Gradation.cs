@@ -31,9 +31,9 @@ namespace JalvoRia.VBReport.Wpf
 				case (uint)GradationExType.GR_EX_FLAT:
 				case (uint)GradationExType.GR_EX_SHADE:
 					//１色目のRGB値を求める
-					int red = (int)color1.R;
-					int green = (int)color1.G;
-					int blue = (int)color1.B;
+					int red = color1.R;
+					int green = color1.G;
+					int blue = color1.B;
 
 					// The flat style derives the second colour from the first, so both ends keep
 					// the same channel ratios up to truncation. The shade style skips this and
@@ -64,9 +64,9 @@ namespace JalvoRia.VBReport.Wpf
 					}
 
 					//２色目のRGB値を求める
-					int red2 = (int)color2.R;
-					int green2 = (int)color2.G;
-					int blue2 = (int)color2.B;
+					int red2 = color2.R;
+					int green2 = color2.G;
+					int blue2 = color2.B;
 
 					// The end stops at 0 and 100 are exactly color1 and the (possibly derived)
 					// color2.

@@ -6,8 +6,6 @@ using System.Windows.Shapes;
 using JalvoRia.VBReport;
 
 
-using Ad = JalvoRia.VBReport;
-
 namespace JalvoRia.VBReport.Wpf
 {
     public partial class WpfDraw
@@ -630,7 +628,7 @@ namespace JalvoRia.VBReport.Wpf
         /// <param name="pcnt">ポイント配列位置</param>
         internal void MakeCircleArc(Point[] pt, System.Drawing.Rectangle rc, ref int pcnt, int angleS, int angleE)
         {
-            MakeCircleArc(pt, (double)rc.X, (double)rc.Y, (double)rc.Width, (double)rc.Height, ref pcnt, angleS, angleE);
+            MakeCircleArc(pt, rc.X, rc.Y, rc.Width, rc.Height, ref pcnt, angleS, angleE);
         }
         /// <summary>
         /// rcWidth and rcHeight are opposite corner coordinates, not sizes. a and b are the

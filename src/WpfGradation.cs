@@ -47,13 +47,13 @@ namespace JalvoRia.VBReport.Wpf {
             int i;
             // This mask keeps only the shape bits. The variant bits are read separately with the
             // second mask in each shape case.
-            GradationType type = (GradationType)(gradationType & 224);
+            GradationType type = (GradationType)(gradationType & 0xE0);
             switch (type) {
                 case GradationType.GRADATION_HORIZONTAL: // 左右
                     {
                         // This mask keeps only the variant bits, so any shape can be combined with
                         // any variant.
-                        switch ((GradationType)(gradationType & 3145728)) {
+                        switch ((GradationType)(gradationType & 0x300000)) {
                             case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
                                 for (i = 1; i < itemCount; i++) {
                                     wpfDraw.DrawGradation2(rcX, rcY, rcWidth, rcHeight, pt, 1/*横左右*/,
@@ -112,7 +112,7 @@ namespace JalvoRia.VBReport.Wpf {
                 // Mode 2 is passed to DrawGradation2 for this shape. The position and colour
                 // arithmetic matches the horizontal case.
                 case GradationType.GRADATION_VERTICAL: // 上下
-                    switch ((GradationType)(gradationType & 3145728)) {
+                    switch ((GradationType)(gradationType & 0x300000)) {
                         case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
                             for (i = 1; i < itemCount; i++) {
                                 wpfDraw.DrawGradation2(rcX, rcY, rcWidth, rcHeight, pt, 2,
@@ -152,7 +152,7 @@ namespace JalvoRia.VBReport.Wpf {
                 // Mode 3 is passed to DrawGradation2 for this shape. The variant arithmetic
                 // follows the vertical case.
                 case GradationType.GRADATION_ULTOLR:  // 左上から右下
-                    switch ((GradationType)(gradationType & 3145728)) {
+                    switch ((GradationType)(gradationType & 0x300000)) {
                         case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
                             for (i = 1; i < itemCount; i++) {
                                 wpfDraw.DrawGradation2(rcX, rcY, rcWidth, rcHeight, pt, 3,
@@ -192,7 +192,7 @@ namespace JalvoRia.VBReport.Wpf {
                 // Mode 4 is passed to DrawGradation2 for this shape. The variant arithmetic
                 // follows the vertical case.
                 case GradationType.GRADATION_ULTOLL:   // 右上から左下
-                    switch ((GradationType)(gradationType & 3145728)) {
+                    switch ((GradationType)(gradationType & 0x300000)) {
                         case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
                             for (i = 1; i < itemCount; i++) {
                                 wpfDraw.DrawGradation2(rcX, rcY, rcWidth, rcHeight, pt, 4,
@@ -232,7 +232,7 @@ namespace JalvoRia.VBReport.Wpf {
                 // Every variant here passes the stops through unchanged, so all four variants draw
                 // the same set of bands.
                 case GradationType.GRADATION_CENTER: // 中央
-                    switch ((GradationType)(gradationType & 3145728)) {
+                    switch ((GradationType)(gradationType & 0x300000)) {
                         case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
                             for (i = 1; i < itemCount; i++) {
                                 wpfDraw.DrawGradation2(rcX, rcY, rcWidth, rcHeight, pt, 5,
@@ -263,7 +263,7 @@ namespace JalvoRia.VBReport.Wpf {
                 // Only the normal and inverse variants are handled for this shape. The surround
                 // and center bits fall through, and nothing is drawn.
                 case GradationType.GRADATION_ON_THE_END_CIRCLE:
-                    switch ((GradationType)(gradationType & 3145728)) {
+                    switch ((GradationType)(gradationType & 0x300000)) {
                         case GradationType.FLAG_GRADATION_DIRECTION_NORMAL: // 通常
                             // This loop walks the stops from last to first, and each band is
                             // mirrored to 100 minus its position. Stops 0, 30 and 100 are drawn as
