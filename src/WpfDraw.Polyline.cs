@@ -23,7 +23,7 @@ namespace JalvoRia.VBReport.Wpf
 			double theta;
 			double rightAngle;
 			int usercount;
-			int dx;
+			int run_length;
 			double dy;
 			int line_length;
 			bool trig = true;
@@ -418,7 +418,7 @@ namespace JalvoRia.VBReport.Wpf
                                 bmp = Resources.Line48;
                                 break;
                         }
-                        System.Windows.Media.ImageBrush myBrush = new System.Windows.Media.ImageBrush((System.Windows.Media.ImageSource)CreatePattern(bmp, baseDot, foreColor, backColor, false));
+                        System.Windows.Media.ImageBrush myBrush = new System.Windows.Media.ImageBrush(CreatePattern(bmp, baseDot, foreColor, backColor, false));
                         myBrush.TileMode = System.Windows.Media.TileMode.Tile;
                         // The tile size tracks the zoom and the device dpi relative to 96, so the
                         // pattern keeps its physical size.
@@ -442,7 +442,7 @@ namespace JalvoRia.VBReport.Wpf
 				
 				// The stroke width in device units, never 0. disp2 is the half-width, used to
 				// offset both edges.
-				disp = ConvertValue((double)weight);
+				disp = ConvertValue(weight);
 				if(disp == 0)
 				{
 					disp = 1;
@@ -471,17 +471,17 @@ namespace JalvoRia.VBReport.Wpf
 				for(int i = 0; i < cnt - 1; i++)
 				{
 					theta = GetRadian360(pt[i].X, pt[i].Y, pt[i + 1].X, pt[i + 1].Y);
-                    double tmp1 = Math.Abs(pt[i].X - pt[i + 1].X);
+                    double dx = Math.Abs(pt[i].X - pt[i + 1].X);
 					dy = Math.Abs(pt[i].Y - pt[i + 1].Y);
 					// The segment length is rounded to whole device units. A zero-length segment
 					// draws nothing.
-					line_length = (int)(Math.Sqrt(tmp1 * tmp1 + dy * dy) + 0.5);
+					line_length = (int)(Math.Sqrt(dx * dx + dy * dy) + 0.5);
 					int pos = 0;
 					while(pos < line_length)
 					{
 						rest_length = pos + pattern_length;
 						finish_f = (rest_length > line_length);
-						dx = (finish_f) ? (line_length - pos) : pattern_length;
+						run_length = (finish_f) ? (line_length - pos) : pattern_length;
 						// This is not a real loop: every path leaves it after one pass. It runs
 						// only while trig is true, so gap runs skip drawing.
 						while(trig)
@@ -610,8 +610,8 @@ namespace JalvoRia.VBReport.Wpf
 							{
 								break;
 							}
-							new_x = Math.Cos(theta) * (pos + dx) + pt[i].X;
-							new_y = Math.Sin(theta) * (pos + dx) + pt[i].Y;
+							new_x = Math.Cos(theta) * (pos + run_length) + pt[i].X;
+							new_y = Math.Sin(theta) * (pos + run_length) + pt[i].Y;
 							resPoint[3].X = Math.Cos(theta - rightAngle) * disp2 + new_x;
 							resPoint[3].Y = Math.Sin(theta - rightAngle) * disp2 + new_y;
 							resPoint[2].X = Math.Cos(theta + rightAngle) * disp2_rev + new_x;
@@ -646,7 +646,7 @@ namespace JalvoRia.VBReport.Wpf
 							}
 							// A run that covers the whole segment uses the exact end points
 							// instead of rounded projections.
-							if(dx == line_length)
+							if(run_length == line_length)
 							{
 								resPoint[1] = pt[i];
 								resPoint[2] = pt[i + 1];
@@ -690,7 +690,7 @@ namespace JalvoRia.VBReport.Wpf
 						{
 							// A run cut short at the segment end keeps its remainder for the next
 							// segment.
-							pattern_length -= dx;
+							pattern_length -= run_length;
 						}
 					}
 				}
