@@ -223,11 +223,11 @@ namespace JalvoRia.VBReport.Wpf
                     Memo(pos, siz, shapeInfo);
                     break;
                 case xlsShapeType.LeftRightBrackets:
-                    // 中かっこ
+                    // 大かっこ
                     Brackets(pos, siz, shapeInfo);
                     break;
                 case xlsShapeType.LeftRightBraces:
-                    // 大かっこ
+                    // 中かっこ
                     CurlyBrace(pos, siz, shapeInfo);
                     break;
                 case xlsShapeType.LineArrow:
@@ -477,11 +477,11 @@ namespace JalvoRia.VBReport.Wpf
                     CrissCross(pos, siz, shapeInfo);
                     break;
                 case xlsxShapeType.LeftRightBrackets:
-                    // 中かっこ
+                    // 大かっこ
                     Brackets(pos, siz, shapeInfo);
                     break;
                 case xlsxShapeType.LeftRightBraces:
-                    // 大かっこ
+                    // 中かっこ
                     CurlyBrace(pos, siz, shapeInfo);
                     break;
                 case xlsxShapeType.LeftBracket:
@@ -571,15 +571,14 @@ namespace JalvoRia.VBReport.Wpf
             double angle, bool flg)
         {
             Point[] ptOut = new Point[5];
-            // This is pi/2 despite the name (180 * pi / 360). It gives the sideways direction for
-            // the barbs.
-            double dblPied180 = 180d * dblPai / 360d;
+            // pi/2 (180 * pi / 360) gives the sideways direction for the barbs.
+            double dblP90 = 180d * dblPai / 360d;
 
             if (!flg)
             {
                 // The start arrowhead points backwards, so its direction is turned by pi before
                 // the barbs are placed.
-                angle += dblPied180 * 2;
+                angle += dblP90 * 2;
             }
 
             // Only the low four bits of the arrow style select the head shape. The higher bits are
@@ -589,11 +588,11 @@ namespace JalvoRia.VBReport.Wpf
                 case ArrowType.Triangle: // 三角形矢印
                     // The two barb points lie pos2/2 on each side of the base point pt[0].
                     // Together with the tip they make a head pos2 wide.
-                    ptOut[0] = new Point((int)(Math.Cos(angle - dblPied180) * pos2 / 2d) + pt[0].X,
-                        (int)(Math.Sin(angle - dblPied180) * pos2 / 2d) + pt[0].Y);
+                    ptOut[0] = new Point((int)(Math.Cos(angle - dblP90) * pos2 / 2d) + pt[0].X,
+                        (int)(Math.Sin(angle - dblP90) * pos2 / 2d) + pt[0].Y);
 
-                    ptOut[2] = new Point((int)(Math.Cos(angle + dblPied180) * pos2 / 2d) + pt[0].X,
-                        (int)(Math.Sin(angle + dblPied180) * pos2 / 2d) + pt[0].Y);
+                    ptOut[2] = new Point((int)(Math.Cos(angle + dblP90) * pos2 / 2d) + pt[0].X,
+                        (int)(Math.Sin(angle + dblP90) * pos2 / 2d) + pt[0].Y);
 
                     ptOut[1] = pt[1];
                     ptOut[3] = pt[0];
@@ -605,11 +604,11 @@ namespace JalvoRia.VBReport.Wpf
                     break;
 
                 case ArrowType.Arrow: // 矢印
-                    ptOut[0] = new Point((int)(Math.Cos(angle - dblPied180) * pos2 / 2d) + pt[0].X,
-                        (int)(Math.Sin(angle - dblPied180) * pos2 / 2d) + pt[0].Y);
+                    ptOut[0] = new Point((int)(Math.Cos(angle - dblP90) * pos2 / 2d) + pt[0].X,
+                        (int)(Math.Sin(angle - dblP90) * pos2 / 2d) + pt[0].Y);
 
-                    ptOut[2] = new Point((int)(Math.Cos(angle + dblPied180) * pos2 / 2d) + pt[0].X,
-                        (int)(Math.Sin(angle + dblPied180) * pos2 / 2d) + pt[0].Y);
+                    ptOut[2] = new Point((int)(Math.Cos(angle + dblP90) * pos2 / 2d) + pt[0].X,
+                        (int)(Math.Sin(angle + dblP90) * pos2 / 2d) + pt[0].Y);
                     ptOut[1] = pt[1];
                     ptOut[3] = pt[0];
                     // The open arrow is a three-point polyline from barb to tip to barb. The style
@@ -621,10 +620,10 @@ namespace JalvoRia.VBReport.Wpf
                     break;
 
                 case ArrowType.Notch: // 切り欠き付き矢印
-                    ptOut[0] = new Point((int)(Math.Cos(angle - dblPied180) * pos2 / 2d) + pt[0].X,
-                        (int)(Math.Sin(angle - dblPied180) * pos2 / 2d) + pt[0].Y);
-                    ptOut[2] = new Point((int)(Math.Cos(angle + dblPied180) * pos2 / 2d) + pt[0].X,
-                        (int)(Math.Sin(angle + dblPied180) * pos2 / 2d) + pt[0].Y);
+                    ptOut[0] = new Point((int)(Math.Cos(angle - dblP90) * pos2 / 2d) + pt[0].X,
+                        (int)(Math.Sin(angle - dblP90) * pos2 / 2d) + pt[0].Y);
+                    ptOut[2] = new Point((int)(Math.Cos(angle + dblP90) * pos2 / 2d) + pt[0].X,
+                        (int)(Math.Sin(angle + dblP90) * pos2 / 2d) + pt[0].Y);
                     // The notch point sits pos1/3 from the base toward the tip. This cuts a V into
                     // the back of the head.
                     ptOut[3] = new Point((int)(Math.Cos(angle) * pos1 / 3d) + pt[0].X,
@@ -641,14 +640,14 @@ namespace JalvoRia.VBReport.Wpf
                 case ArrowType.Diamond: // ダイヤ型
                     // The diamond is centred on the tip pt[1] and not on the base. It reaches
                     // pos1/2 forward and back and pos2/2 to each side.
-                    ptOut[0] = new Point((int)(Math.Cos(angle - dblPied180) * pos2 / 2d) + pt[1].X,
-                        (int)(Math.Sin(angle - dblPied180) * pos2 / 2d) + pt[1].Y);
+                    ptOut[0] = new Point((int)(Math.Cos(angle - dblP90) * pos2 / 2d) + pt[1].X,
+                        (int)(Math.Sin(angle - dblP90) * pos2 / 2d) + pt[1].Y);
 
                     ptOut[1] = new Point((int)(Math.Cos(angle) * pos1 / 2d) + pt[1].X,
                         (int)(Math.Sin(angle) * pos1 / 2d) + pt[1].Y);
 
-                    ptOut[2] = new Point((int)(Math.Cos(angle + dblPied180) * pos2 / 2d) + pt[1].X,
-                        (int)(Math.Sin(angle + dblPied180) * pos2 / 2d) + pt[1].Y);
+                    ptOut[2] = new Point((int)(Math.Cos(angle + dblP90) * pos2 / 2d) + pt[1].X,
+                        (int)(Math.Sin(angle + dblP90) * pos2 / 2d) + pt[1].Y);
 
                     ptOut[3] = new Point(pt[1].X - (int)(Math.Cos(angle) * pos1 / 2d),
                         pt[1].Y - (int)(Math.Sin(angle) * pos1 / 2d));
@@ -694,8 +693,8 @@ namespace JalvoRia.VBReport.Wpf
         {
             switch ((ArrowType)ArrowSize)
             {
-                case ArrowType.Arrow1: // Small
-                case ArrowType.Arrow8: // Large
+                case ArrowType.Arrow1: // Medium width
+                case ArrowType.Arrow8: // Medium length
                     // For a line 12700 wide (one point) this gives 23.88 + 10.41 = 34.29. Lines
                     // thinner than about 0.68 pt hit the floor of 31.
                     pos = 23.88 + 10.41 * nWidth / 12700;
@@ -704,8 +703,8 @@ namespace JalvoRia.VBReport.Wpf
                         pos = 31;
                     }
                     break;
-                case ArrowType.Arrow2: // Medium
-                case ArrowType.Arrow16: // Large
+                case ArrowType.Arrow2: // Large width
+                case ArrowType.Arrow16: // Large length
                     // For a one-point line this gives 32.55 + 18.74 = 51.29. The floor is 46.
                     pos = 32.55 + 18.74 * nWidth / 12700;
                     if (pos < 46)
@@ -1227,7 +1226,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[4].X = 0;
             pto[4].Y = 0;
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void Parallelogram(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1255,7 +1254,7 @@ namespace JalvoRia.VBReport.Wpf
             // Duplicates are removed in case the adjustment is 0 or the full width, which would
             // make corners coincide.
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void Trapezoid(Point pos, Size siz, ShapeInfo shapeInfo, bool rotation)
@@ -1301,7 +1300,7 @@ namespace JalvoRia.VBReport.Wpf
                 pto[4].Y = 0;
             }
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void Rhombic(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1323,7 +1322,7 @@ namespace JalvoRia.VBReport.Wpf
 
             pto[4].X = siz.Width / 2;
             pto[4].Y = 0;
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void CornerQuadrangle(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1336,7 +1335,7 @@ namespace JalvoRia.VBReport.Wpf
             int n = (rc.Width < rc.Height ? rc.Width : rc.Height) / 2;
             Point[] pto = wpfDraw.MakeRoundRect(rc, n * shapeInfo.yellowPoint1 / 10800, ref wcount);
 
-            SegmentDraw(pos, siz, pto, wcount, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, wcount, shapeInfo, 255, 100);
         }
 
         private void Octagon(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1376,7 +1375,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[8].Y = nwidth;
             PointCheck(pto, ref cnt);
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void IsoscelesTriangle(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1397,7 +1396,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3].X = 0;
             pto[3].Y = siz.Height;
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void RightTriangle(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1417,7 +1416,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3].X = 0;
             pto[3].Y = 0;
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void Ellipse(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1429,7 +1428,7 @@ namespace JalvoRia.VBReport.Wpf
             // The ellipse points come from MakeCircleArc into an 80-point buffer and are passed on
             // without duplicate removal.
             wpfDraw.MakeCircleArc(pto, rc, ref cnt, 0, 360);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void Hexagon(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1461,7 +1460,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[6].Y = siz.Height / 2;
             PointCheck(pto, ref cnt);
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void CrissCross(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1513,7 +1512,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[12].Y = nwidth;
             PointCheck(pto, ref cnt);
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         private void Pentagonal(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1541,7 +1540,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[5].X = siz.Width / 2;
             pto[5].Y = 0;
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 255, 100);
         }
 
         /// <summary>
@@ -1579,17 +1578,17 @@ namespace JalvoRia.VBReport.Wpf
 
             PointCheck(pto, ref wc);
 
-            SegmentDraw(pos, siz, pto, wc, shapeInfo, (byte)1, 100);
+            SegmentDraw(pos, siz, pto, wc, shapeInfo, 1, 100);
 
             // wcount is reused and reset by this call to hold the full 360-degree ellipse for the
             // lid.
             wpfDraw.MakeCircleArc(pta, rc, ref wcount, 0, 360);
 
             PointCheck(pta, ref wcount);
-            SegmentDraw(pos, siz, pta, wcount, shapeInfo, (byte)1, 120);
+            SegmentDraw(pos, siz, pta, wcount, shapeInfo, 1, 120);
 
-            SegmentDraw(pos, siz, pto, wc, shapeInfo, (byte)2, 100);
-            SegmentDraw(pos, siz, pta, wcount, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, wc, shapeInfo, 2, 100);
+            SegmentDraw(pos, siz, pta, wcount, shapeInfo, 2, 100);
         }
 
         private void Rectangular(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1607,7 +1606,7 @@ namespace JalvoRia.VBReport.Wpf
             PointCheck(pto, ref cnt);
             // Front, top and side faces are filled in turn. The last argument differs per face
             // (100, 120, 80).
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 100);
 
             cnt = 5;
             pto[0] = new Point(nwidth, 0);
@@ -1616,7 +1615,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(0, nwidth);
             pto[4] = new Point(nwidth, 0);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 120);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 120);
 
             cnt = 5;
             pto[0] = new Point(siz.Width, 0);
@@ -1625,7 +1624,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(siz.Width, siz.Height - nwidth);
             pto[4] = new Point(siz.Width, 0);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 80);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 80);
 
             // The outlines are drawn after all fills. The top and side edges are open polylines of
             // 4 and 3 points, so edges shared with the front are not traced twice.
@@ -1634,17 +1633,17 @@ namespace JalvoRia.VBReport.Wpf
             pto[2] = new Point(siz.Width - nwidth, siz.Height);
             pto[3] = new Point(0, siz.Height);
             pto[4] = new Point(0, nwidth);
-            SegmentDraw(pos, siz, pto, 5, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 5, shapeInfo, 2, 100);
             pto[0] = new Point(0, nwidth);
             pto[1] = new Point(nwidth, 0);
             pto[2] = new Point(siz.Width, 0);
             pto[3] = new Point(siz.Width - nwidth, nwidth);
 
-            SegmentDraw(pos, siz, pto, 4, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 4, shapeInfo, 2, 100);
             pto[0] = new Point(siz.Width, 0);
             pto[1] = new Point(siz.Width, siz.Height - nwidth);
             pto[2] = new Point(siz.Width - nwidth, siz.Height);
-            SegmentDraw(pos, siz, pto, 3, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 3, shapeInfo, 2, 100);
         }
 
         private void PictureFrame(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1662,7 +1661,7 @@ namespace JalvoRia.VBReport.Wpf
             PointCheck(pto, ref cnt);
             // The inner panel and the four bevel strips are filled first. Each fill call passes a
             // different last value (100, 120, 140, 80, 60).
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 100);
 
             cnt = 5;
             pto[0] = new Point(nwidth, nwidth);
@@ -1671,7 +1670,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(siz.Width - nwidth, nwidth);
             pto[4] = new Point(nwidth, nwidth);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 120);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 120);
 
             cnt = 5;
             pto[0] = new Point(0, 0);
@@ -1680,7 +1679,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(0, siz.Height);
             pto[4] = new Point(0, 0);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 140);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 140);
 
             cnt = 5;
             pto[0] = new Point(0, siz.Height);
@@ -1689,7 +1688,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(siz.Width, siz.Height);
             pto[4] = new Point(0, siz.Height);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 80);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 80);
 
             cnt = 5;
             pto[0] = new Point(siz.Width, 0);
@@ -1698,7 +1697,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(siz.Width - nwidth, nwidth);
             pto[4] = new Point(siz.Width, 0);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 60);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 60);
 
             cnt = 5;
             pto[0] = new Point(0, 0);
@@ -1709,7 +1708,7 @@ namespace JalvoRia.VBReport.Wpf
             PointCheck(pto, ref cnt);
             // The outlines come after the fills: the outer box, the inner box, then the four
             // diagonal corner joins.
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 2, 100);
 
             cnt = 5;
             pto[0] = new Point(nwidth, nwidth);
@@ -1718,23 +1717,23 @@ namespace JalvoRia.VBReport.Wpf
             pto[3] = new Point(nwidth, siz.Height - nwidth);
             pto[4] = new Point(nwidth, nwidth);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 2, 100);
 
             pto[0] = new Point(0, 0);
             pto[1] = new Point(nwidth, nwidth);
-            SegmentDraw(pos, siz, pto, 2, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 2, shapeInfo, 2, 100);
 
             pto[0] = new Point(0, siz.Height);
             pto[1] = new Point(nwidth, siz.Height - nwidth);
-            SegmentDraw(pos, siz, pto, 2, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 2, shapeInfo, 2, 100);
 
             pto[0] = new Point(siz.Width, siz.Height);
             pto[1] = new Point(siz.Width - nwidth, siz.Height - nwidth);
-            SegmentDraw(pos, siz, pto, 2, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 2, shapeInfo, 2, 100);
 
             pto[0] = new Point(siz.Width, 0);
             pto[1] = new Point(siz.Width - nwidth, nwidth);
-            SegmentDraw(pos, siz, pto, 2, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, 2, shapeInfo, 2, 100);
         }
 
         private void Memo(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1753,7 +1752,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[4] = new Point(0, siz.Height);
             pto[5] = new Point(0, 0);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 100);
 
             cnt = 0;
             // nwidth/nheight are reused as the fold's extent from the cut corner, and
@@ -1767,60 +1766,60 @@ namespace JalvoRia.VBReport.Wpf
             pto[cnt] = new Point(siz.Width, nheight2);
             cnt++;
             // The curled flap is a fixed curve given in 756ths of the fold's width and height.
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 704 / 756), (int)(nheight2 + nheight * 26 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 704 / 756, nheight2 + nheight * 26 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 646 / 756), (int)(nheight2 + nheight * 51 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 646 / 756, nheight2 + nheight * 51 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 599 / 756), (int)(nheight2 + nheight * 68 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 599 / 756, nheight2 + nheight * 68 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 565 / 756), (int)(nheight2 + nheight * 79 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 565 / 756, nheight2 + nheight * 79 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 544 / 756), (int)(nheight2 + nheight * 85 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 544 / 756, nheight2 + nheight * 85 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 518 / 756), (int)(nheight2 + nheight * 92 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 518 / 756, nheight2 + nheight * 92 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 491 / 756), (int)(nheight2 + nheight * 98 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 491 / 756, nheight2 + nheight * 98 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 482 / 756), (int)(nheight2 + nheight * 100 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 482 / 756, nheight2 + nheight * 100 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 453 / 756), (int)(nheight2 + nheight * 105 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 453 / 756, nheight2 + nheight * 105 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 440 / 756), (int)(nheight2 + nheight * 107 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 440 / 756, nheight2 + nheight * 107 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 418 / 756), (int)(nheight2 + nheight * 109 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 418 / 756, nheight2 + nheight * 109 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 405 / 756), (int)(nheight2 + nheight * 111 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 405 / 756, nheight2 + nheight * 111 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 359 / 756), (int)(nheight2 + nheight * 110 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 359 / 756, nheight2 + nheight * 110 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 338 / 756), (int)(nheight2 + nheight * 108 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 338 / 756, nheight2 + nheight * 108 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 320 / 756), (int)(nheight2 + nheight * 105 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 320 / 756, nheight2 + nheight * 105 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 302 / 756), (int)(nheight2 + nheight * 101 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 302 / 756, nheight2 + nheight * 101 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 284 / 756), (int)(nheight2 + nheight * 95 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 284 / 756, nheight2 + nheight * 95 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 266 / 756), (int)(nheight2 + nheight * 87 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 266 / 756, nheight2 + nheight * 87 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 235 / 756), (int)(nheight2 + nheight * 68 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 235 / 756, nheight2 + nheight * 68 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 211 / 756), (int)(nheight2 + nheight * 45 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 211 / 756, nheight2 + nheight * 45 / 756);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth * 197 / 756), (int)(nheight2 + nheight * 27 / 756));
+            pto[cnt] = new Point(nwidth2 + nwidth * 197 / 756, nheight2 + nheight * 27 / 756);
             cnt++;
             pto[cnt] = new Point(nwidth2, siz.Height);
             cnt++;
-            pto[cnt] = new Point((int)(nwidth2 + nwidth), nheight2);
+            pto[cnt] = new Point(nwidth2 + nwidth, nheight2);
             cnt++;
 
             PointCheck(pto, ref cnt);
 
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)1, 80);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 1, 80);
             // The flap is filled as a closed region. Its outline leaves off the last point, so the
             // edge along the cut is not stroked twice.
             cnt--;
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 2, 100);
             cnt = 6;
             // The body's fold sizes are recomputed because the variables were overwritten for the
             // flap. The body outline is drawn last, over both fills.
@@ -1834,7 +1833,7 @@ namespace JalvoRia.VBReport.Wpf
             pto[4] = new Point(0, siz.Height);
             pto[5] = new Point(0, 0);
             PointCheck(pto, ref cnt);
-            SegmentDraw(pos, siz, pto, cnt, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto, cnt, shapeInfo, 2, 100);
         }
 
         private void Brackets(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1892,11 +1891,11 @@ namespace JalvoRia.VBReport.Wpf
             }
 
             PointCheck(pto1, ref l1);
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)1, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 1, 100);
             PointCheck(pto2, ref l2);
-            SegmentDraw(pos, siz, pto2, l2, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto2, l2, shapeInfo, 2, 100);
             PointCheck(pto3, ref l3);
-            SegmentDraw(pos, siz, pto3, l3, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto3, l3, shapeInfo, 2, 100);
         }
 
         private void CurlyBrace(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -1994,11 +1993,11 @@ namespace JalvoRia.VBReport.Wpf
             l1++;
 
             PointCheck(pto1, ref l1);
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)1, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 1, 100);
             PointCheck(pto2, ref l2);
-            SegmentDraw(pos, siz, pto2, l2, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto2, l2, shapeInfo, 2, 100);
             PointCheck(pto3, ref l3);
-            SegmentDraw(pos, siz, pto3, l3, shapeInfo, (byte)2, 100);
+            SegmentDraw(pos, siz, pto3, l3, shapeInfo, 2, 100);
         }
 
         private void Broach(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -2049,7 +2048,7 @@ namespace JalvoRia.VBReport.Wpf
             l1++;
 
             PointCheck(pto1, ref l1);
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 255, 100);
         }
 
         private void LeftBrackets(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -2080,7 +2079,7 @@ namespace JalvoRia.VBReport.Wpf
                 l1++;
             }
             PointCheck(pto1, ref l1);
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 255, 100);
         }
 
         private void RightBrackets(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -2112,7 +2111,7 @@ namespace JalvoRia.VBReport.Wpf
             }
 
             PointCheck(pto1, ref l1);
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 255, 100);
         }
 
         private void LeftCurlyBrace(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -2160,7 +2159,7 @@ namespace JalvoRia.VBReport.Wpf
                 l1++;
             }
             PointCheck(pto1, ref l1);
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 255, 100);
         }
 
         private void RightCurlyBrace(Point pos, Size siz, ShapeInfo shapeInfo)
@@ -2207,7 +2206,7 @@ namespace JalvoRia.VBReport.Wpf
             }
             PointCheck(pto1, ref l1);
 
-            SegmentDraw(pos, siz, pto1, l1, shapeInfo, (byte)255, 100);
+            SegmentDraw(pos, siz, pto1, l1, shapeInfo, 255, 100);
         }
         #endregion
 
