@@ -94,7 +94,7 @@ namespace JalvoRia.VBReport
 		private void PdfPageOut(XGraphics g, PageLayout layout, int pageNo, int total)
 		{
 			pdfScale = layout.scale / 100.0;
-			bool frame = ShowReportFrame != 0;
+			bool frame = ShowReportFrame != (int)ReportFrame.Hide;
 			if (frame)
 			{
 				foreach (CellBox box in layout.cells)
@@ -209,8 +209,8 @@ namespace JalvoRia.VBReport
 				text = text ?? "",
 				fontName = string.IsNullOrEmpty(fontName) ? pdfData.defFontName : fontName,
 				size = (point > 0 ? point : pdfData.defFontPoint) * dpiY / 72.0 * pdfScale,
-				style = (XFontStyle)(style & 3) | ((style & 4) != 0 ? XFontStyle.Strikeout : 0) | (uline != 0 ? XFontStyle.Underline : 0),
-				doubleLine = uline == 2,
+				style = (XFontStyle)(style & 3) | ((style & (int)Define.FontStyle.StrikeOut) != 0 ? XFontStyle.Strikeout : 0) | (uline != 0 ? XFontStyle.Underline : 0),
+				doubleLine = uline == (int)Define.UnderLine.DoubleUnderLine,
 				brush = new XSolidBrush(color),
 			};
 		}

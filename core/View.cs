@@ -27,7 +27,7 @@ namespace JalvoRia.VBReport
 			set { lock (sync) reCalc = value; }
 		}
 		/// <summary>帳票の枠（罫線・塗りつぶし・図形）を表示する：1 表示、0 非表示</summary>
-		public int ShowReportFrame { get; set; } = 1;
+		public int ShowReportFrame { get; set; } = (int)ReportFrame.Show;
 		/// <summary>true で印刷可能範囲を超えた内容も表示します</summary>
 		public bool OverFit { get; set; }
 		/// <summary>割り付けるシート内のページ番号（1 から）</summary>
@@ -374,7 +374,7 @@ namespace JalvoRia.VBReport
 			Font font;
 			if (!fonts.TryGetValue(key, out font))
 			{
-				FontStyle fs = (FontStyle)(style & 3) | ((style & 4) != 0 ? FontStyle.Strikeout : 0);
+				FontStyle fs = (FontStyle)(style & 3) | ((style & (int)Define.FontStyle.StrikeOut) != 0 ? FontStyle.Strikeout : 0);
 				float px = (float)Math.Max(point * dpi / 72, 1);
 				try
 				{
@@ -525,7 +525,8 @@ namespace JalvoRia.VBReport
 						if (fm.Groups[1].Value.Length != 0 && fm.Groups[1].Value != "-")
 							hf.fontName = fm.Groups[1].Value;
 						string st = fm.Groups[2].Value;
-						hf.fontStyle = (st.Contains("Bold") || st.Contains("太字") ? 1 : 0) | (st.Contains("Italic") || st.Contains("斜体") ? 2 : 0);
+						hf.fontStyle = (int)((st.Contains("Bold") || st.Contains("太字") ? Define.FontStyle.Bold : 0)
+							| (st.Contains("Italic") || st.Contains("斜体") ? Define.FontStyle.Italic : 0));
 					}
 					var pm = System.Text.RegularExpressions.Regex.Match(part.Replace("&&", ""), "&(\\d+)");
 					if (pm.Success)

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Text;
-using JalvoRia.VBReport.Drawing;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using NPOI.XSSF.UserModel;
-using Dml = NPOI.OpenXmlFormats.Dml;
 
 namespace JalvoRia.VBReport
 {
@@ -65,13 +63,12 @@ namespace JalvoRia.VBReport
 		// シートを読み込み、読み手の項目を入れ替えます
 		private void ReadSheet(IWorkbook book, ISheet sheet, ViewData vd)
 		{
-			bool xlsx = book is XSSFWorkbook;
 			if (formatter == null)
 				formatter = new DataFormatter();
 			styles = new Dictionary<int, StyleData>();
 			fonts = new Dictionary<int, TextInfo>();
-			isXlsx = xlsx;
-			themes = xlsx ? ((XSSFWorkbook)book).GetStylesSource().GetTheme() : null;
+			isXlsx = book is XSSFWorkbook;
+			themes = isXlsx ? ((XSSFWorkbook)book).GetStylesSource().GetTheme() : null;
 			vd.sheetName = sheet.SheetName;
 
 			// ページ設定
@@ -143,7 +140,7 @@ namespace JalvoRia.VBReport
 				lastColumn = Math.Max(lastColumn, vd.printArea.lastColumn);
 
 			// 列幅（既定の幅は Excel と同じく 8 ピクセル単位に切り上げます）
-			double defWidth = xlsx && ((XSSFSheet)sheet).GetCTWorksheet().sheetFormatPr?.defaultColWidth > 0
+			double defWidth = isXlsx && ((XSSFSheet)sheet).GetCTWorksheet().sheetFormatPr?.defaultColWidth > 0
 				? ((XSSFSheet)sheet).GetCTWorksheet().sheetFormatPr.defaultColWidth
 				: Math.Ceiling((sheet.DefaultColumnWidth * 7 + 5) / 8.0) * 8 / 7;
 			vd.defaultColumnWidth = defWidth;
@@ -203,9 +200,10 @@ namespace JalvoRia.VBReport
 			{
 				fontName = string.IsNullOrEmpty(f.FontName) && baseFont != null ? baseFont.fontName : f.FontName ?? "",
 				fontPoint = f.FontHeightInPoints > 0 || baseFont == null ? f.FontHeightInPoints : baseFont.fontPoint,
-				fontStyle = (f.IsBold ? 1 : 0) | (f.IsItalic ? 2 : 0) | (f.IsStrikeout ? 4 : 0)
-					| (f.TypeOffset == FontSuperScript.Super ? 8 : f.TypeOffset == FontSuperScript.Sub ? 0x10 : 0),
-				fontULine = f.Underline == FontUnderlineType.Double || f.Underline == FontUnderlineType.DoubleAccounting ? 2
+				fontStyle = (int)((f.IsBold ? Define.FontStyle.Bold : 0) | (f.IsItalic ? Define.FontStyle.Italic : 0)
+					| (f.IsStrikeout ? Define.FontStyle.StrikeOut : 0) | (f.TypeOffset == FontSuperScript.Super ? Define.FontStyle.Superscript
+					: f.TypeOffset == FontSuperScript.Sub ? Define.FontStyle.Subscript : 0)),
+				fontULine = f.Underline == FontUnderlineType.Double || f.Underline == FontUnderlineType.DoubleAccounting ? (int)Define.UnderLine.DoubleUnderLine
 					: f.Underline == FontUnderlineType.None ? 0 : 1,
 				fontColor = f.Color,
 			};

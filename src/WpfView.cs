@@ -116,7 +116,7 @@ namespace JalvoRia.VBReport.Wpf
 			draw.fontPoint = (viewData.defFontPoint > 0 ? viewData.defFontPoint : defFontPoint) * s;
 			draw.fontStyle = viewData.defFontStyle;
 			draw.fontULine = viewData.defFontULine;
-			bool frame = View.ShowReportFrame != 0;
+			bool frame = View.ShowReportFrame != (int)ReportFrame.Hide;
 			// 測る Graphics は View と共有なので、View.MeasureText と同じく lock し、プリンタ DC の既定の単位
 			// （1/100 インチ）をピクセル単位のフォントに合わせて一時的にピクセルにします
 			Monitor.Enter(graphics);
