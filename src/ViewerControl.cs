@@ -160,7 +160,7 @@ namespace JalvoRia.VBReport.Wpf
 		/// </summary>
 		private bool timerLock;
 		/// <summary>
-		/// Set while an output operation or a sheet reload drives the spreadsheet application;
+		/// Set while an output operation or a sheet reload drives Excel;
 		/// SyncOutputBefore waits on it and SetInternalPage skips reloading while it is set.
 		/// </summary>
 		private bool excelApplicationRun;
@@ -1581,7 +1581,7 @@ namespace JalvoRia.VBReport.Wpf
 						this.SetError(ErrorNo.NotFoundExcel);
 						return;
 					}
-					// xlsx needs spreadsheet application version 12 or later.
+					// xlsx needs Excel version 12 or later.
 					if (this.GetExcelAppVersion() < 12 && this.document.ExcelFileType == ExcelFileType.xlsx)
 					{
 						this.document.IsViewing = false;
@@ -1765,7 +1765,7 @@ namespace JalvoRia.VBReport.Wpf
 				return this.SaveAs(fileName, version);
 			}
 
-			// Waits for page building and any spreadsheet work to finish before saving.
+			// Waits for page building and any Excel work to finish before saving.
 			this.SyncOutputBefore();
 			this.excelApplicationRun = true;
 			// Disabled during the save so toolbar actions cannot start a second operation.
@@ -2074,7 +2074,7 @@ namespace JalvoRia.VBReport.Wpf
 				{
 					if (showProgressDialog)
 						progressDialog.Title = Properties.Resources.ExcelAutomation;
-					// Each sheet not yet reloaded is written through the spreadsheet application
+					// Each sheet not yet reloaded is written through Excel
 					// and read back, so the PDF holds the values it calculated.
 					for (int count = 0; count < document.ReportInfo.Count; count++)
 					{
@@ -2274,7 +2274,7 @@ namespace JalvoRia.VBReport.Wpf
 			this.document.IsProcessing = true;
 			printPageInfo = pageInfo;
 
-			// When the spreadsheet application prints, pages and copies are passed to it and the
+			// When Excel prints, pages and copies are passed to it and the
 			// XPS path below is skipped.
 			if (document.ExcelMode && ExcelAutomation.IsInstalled)
 			{
@@ -3163,8 +3163,8 @@ namespace JalvoRia.VBReport.Wpf
 			if (saveFileDialog.ShowDialog() == true)
 			{
 				string extension = Path.GetExtension(saveFileDialog.FileName).ToLowerInvariant();
-				// The spreadsheet format is used when the application is installed, PDF is not
-				// forced, and the name is not .pdf or only spreadsheet saving is allowed.
+				// The Excel format is used when Excel is installed, PDF is not
+				// forced, and the name is not .pdf or only Excel saving is allowed.
 				if (ExcelAutomation.IsInstalled == true && saveKind != SaveKind.PdfOnly &&
 					(extension.Equals(".pdf") == false || saveKind == SaveKind.ExcelOnly))
 				{
@@ -3520,7 +3520,7 @@ namespace JalvoRia.VBReport.Wpf
 			if (this.document == null)
 				return;
 
-			// PDF becomes the second filter entry after the spreadsheet filter.
+			// PDF becomes the second filter entry after the Excel filter.
 			filter = "|" + filter;
 
 			if (ExcelAutomation.IsInstalled)
@@ -5509,7 +5509,7 @@ namespace JalvoRia.VBReport.Wpf
 
 		private bool SyncOutputBefore()
 		{
-			// Blocks the calling thread until layout and spreadsheet work end.
+			// Blocks the calling thread until layout and Excel work end.
 			while (viewerStatus == ViewerStatus.Running || excelApplicationRun)
 			{
 				System.Threading.Thread.Sleep(1);
